@@ -1,0 +1,210 @@
+using System;
+using UnityEngine;
+using com.ootii.Messages;
+using TMPro;
+
+/// <summary>
+/// Limits ads that cut launch waiting time to five per day, and shows the ad button only while a
+/// count remains and a launch timer is running.
+/// </summary>
+public class LaunchTimeManager : MonoBehaviour
+{
+	public GameObject[] launchPopup;
+	public GameObject[] launchbtnMain;
+
+
+	private float timeToReduce=10800f; //10800
+	private int numLunchAds = 5;
+
+	void OnEnable ()
+	{
+		if (ES2.Exists ("LaunchTimeAds")) {	
+			numLunchAds = ES2.Load<int> ("LaunchTimeAds");
+		}
+		MessageDispatcher.AddListener ("OnLaunchAds", OnLaunchAds);
+		MessageDispatcher.AddListener ("OnShowWatchLauch", OnShowWatchLauch);
+		MessageDispatcher.AddListener ("OnCheckCount", OnCheckCount);
+		for (int i = 0; i < launchPopup.Length; i++) {		
+			launchPopup [i].SetActive (false);
+		}
+		OnCheckingButton ();
+		dayCheck ();
+
+	}
+
+	void OnDisable ()
+	{
+		MessageDispatcher.RemoveListener ("OnLaunchAds", OnLaunchAds);
+		MessageDispatcher.RemoveListener ("OnShowWatchLauch", OnShowWatchLauch);
+		MessageDispatcher.RemoveListener ("OnCheckCount", OnCheckCount);
+
+	}
+
+	private void OnCheckCount (IMessage rMessage)
+	{
+		// Restores the full daily allowance on request and saves it.
+		numLunchAds = 5;
+		ES2.Save<int> (numLunchAds, "LaunchTimeAds");
+		OnCheckingButton ();
+	}
+
+	void OnShowWatchLauch (IMessage rMessage)
+	{
+		OnCheckingButton ();
+	}
+
+	void OnLaunchAds (IMessage rMessage)
+	{
+		numLunchAds = numLunchAds - 1;
+		// Clamped at zero so extra ad messages cannot push the count negative.
+		if (numLunchAds <= 0) {
+			numLunchAds = 0;
+		}
+		ES2.Save<int> (numLunchAds, "LaunchTimeAds");
+
+		// Each ad cuts a fixed 10800 seconds, the same value as timeToReduce.
+		MessageDispatcher.SendMessage (this, "OnReduceTimeLaunch", 10800f, 0);
+		OnCheckingButton ();
+	}
+
+	/// <summary>
+	/// The button shows if either saved launch timer is still above zero and ads remain. The resort
+	/// timer is checked first, and the other timer is used as a fallback when the resort timer has
+	/// expired.
+	/// </summary>
+	private void OnCheckingButton ()
+	{
+		if (numLunchAds <= 0) {
+			LaunchBtn (0);
+
+		} else if (ES2.Exists ("OpenResort")) {
+			if (ES2.Load<float> ("OpenResort") <= 0) {
+				LaunchBtn (0);
+				OnCheckOldSchool ();
+			} else {
+				LaunchBtn (1);
+			}
+		} else if (ES2.Exists ("OpenOldSchool")) {
+			if (ES2.Load<float> ("OpenOldSchool") <= 0) {
+				LaunchBtn (0);
+				OnCheckResort ();
+			} else {
+				LaunchBtn (1);
+			}
+		} else {
+			LaunchBtn (0);
+		}
+	}
+
+	private void OnCheckOldSchool ()
+	{
+		if (ES2.Exists ("OpenOldSchool")) {
+			if (ES2.Load<float> ("OpenOldSchool") <= 0) {
+				LaunchBtn (0);
+			} else {
+				LaunchBtn (1);
+			}
+		} else {
+			LaunchBtn (0);
+		}
+	}
+
+	private void OnCheckResort ()
+	{
+		if (ES2.Exists ("OpenResort")) {
+			if (ES2.Load<float> ("OpenResort") <= 0) {
+				LaunchBtn (0);
+			} else {
+				LaunchBtn (1);
+			}
+
+		} else {
+			LaunchBtn (0);
+		}
+	}
+
+	void LaunchBtn (int Status)
+	{
+		if (Status == 0) {
+			for (int i = 0; i < launchbtnMain.Length; i++) {		
+				launchbtnMain [i].SetActive (false);
+			}
+		} else {
+			for (int i = 0; i < launchbtnMain.Length; i++) {		
+				launchbtnMain [i].SetActive (true);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The allowance resets once at least a full day has passed since the saved time. The saved
+	/// time is only replaced when a reset happens, on first run, or on pause or quit.
+	/// </summary>
+	private void dayCheck ()
+	{
+		
+		if (ES2.Exists ("Launchbutton")) {
+			string TempLast = ES2.Load<string> ("Launchbutton");
+			// The saved string is parsed using the current culture, because it was written with
+			// Convert.ToString and the same culture.
+			System.DateTime oldDate = System.Convert.ToDateTime (TempLast);
+			System.DateTime newDate = System.DateTime.Now;
+			TimeSpan dateDifference = newDate.Subtract (oldDate);
+			if(dateDifference.Days >= 1){
+
+			string currentDate = System.Convert.ToString (newDate);
+			ES2.Save<string> (currentDate, "Launchbutton");
+			// The restored count is not saved here, so it is written only by the next ad or by
+			// OnCheckCount.
+			numLunchAds = 5;
+			OnCheckingButton ();
+			}
+		} else {
+			ES2.Save<string> (System.Convert.ToString (System.DateTime.Now), "Launchbutton");
+		}
+
+	}
+		
+	void OnShowPopUp ()
+	{
+		
+		String tempName = "You have " + numLunchAds.ToString () + " more ads you can watch today!";
+		for (int i = 0; i < launchPopup.Length; i++) {		
+			launchPopup [i].SetActive (true);
+			launchPopup [i].transform.Find ("LookingToLunch/MessageText").GetComponent<TextMeshProUGUI> ().text = tempName;
+		}
+	}
+
+	public void OnShowLaunchPopup ()
+	{
+		MessageDispatcher.SendMessage (this, "PopButton", 1, 0);
+		OnShowPopUp ();
+		
+	}
+
+	public void OnCloseLaunchPopup ()
+	{
+		for (int i = 0; i < launchPopup.Length; i++) {		
+			launchPopup [i].SetActive (false);
+		}
+
+	}
+
+	void OnApplicationQuit ()
+	{
+		ES2.Save<string> (System.Convert.ToString (System.DateTime.Now), "Launchbutton");
+	}
+
+	void OnApplicationPause (bool pauseStatus)
+	{
+		
+		
+		// The time is stamped when the game is paused, and the day is re-checked when it resumes,
+		// so a resume after more than a day restores the allowance.
+		if (pauseStatus) { 
+			ES2.Save<string> (System.Convert.ToString (System.DateTime.Now), "Launchbutton");
+		} else if (!pauseStatus) {
+			dayCheck ();
+		}
+	}
+}

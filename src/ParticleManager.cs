@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Formatters.Binary;
 using com.ootii.Messages;
-using Mode;
 
 /// <summary>
 /// Spawns a pooled particle at the position carried by each "OnParticle" message.

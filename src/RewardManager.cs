@@ -148,11 +148,12 @@ public class RewardManager : MonoBehaviour {
 		rewardPopupClaim.SetActive (false);
 		rewardPopupClaimPort.SetActive (false);
 		com.ootii.Messages.MessageDispatcher.SendMessage(this, "PopButton", 1, 0);
-		// Only a "chips" reward, in any letter case, sends gold; rewardNum is sent as a double.
+		// A "chips" reward, in any letter case, sends gold, with rewardNum as a double; a "timewarp"
+		// reward sends rewardNum hours of time warp, as an int.
 		if (rewardName[rewardSelect].ToLower () == "chips") {
 			com.ootii.Messages.MessageDispatcher.SendMessage (this, "OnIncrementGold", (double)rewardNum [rewardSelect], 0);
 		} else if (rewardName [rewardSelect].ToLower () == "timewarp") {
-
+			com.ootii.Messages.MessageDispatcher.SendMessage (this, "OnDealsTimeWarpInHour", rewardNum [rewardSelect], 0);
 		}
 	}
 

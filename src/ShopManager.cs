@@ -52,6 +52,7 @@ public class ShopManager : MonoBehaviour
         MessageDispatcher.AddListener("OnTimeWarpGoldUpgrade", OnTimeWarpGoldUpgrade, true);
         MessageDispatcher.AddListener("OnAddPermanentMultiplierShop", OnAddPermanentMultiplierShop, true);
         MessageDispatcher.AddListener("OnDealsTimeWarp", OnDealsTimeWarp, true);
+        MessageDispatcher.AddListener("OnDealsTimeWarpInHour", OnDealsTimeWarp, true);
         onConfimationPopup.SetActive(false);
         OnDonthaveGold.SetActive(false);
         onConfimationPopupLand.SetActive(false);
@@ -67,6 +68,7 @@ public class ShopManager : MonoBehaviour
         MessageDispatcher.RemoveListener("OnAddPermanentMultiplierShop", OnAddPermanentMultiplierShop, true);
         MessageDispatcher.RemoveListener("OnTimeWarpGoldUpgrade", OnTimeWarpGoldUpgrade, true);
         MessageDispatcher.RemoveListener("OnDealsTimeWarp", OnDealsTimeWarp, true);
+        MessageDispatcher.RemoveListener("OnDealsTimeWarpInHour", OnDealsTimeWarp, true);
     }
 
     /// <summary>
@@ -294,12 +296,12 @@ public class ShopManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Gives numOffers days of managed earnings right away with no chip cost or confirmation; the
-    /// data must be an int.
+    /// Gives days ("OnDealsTimeWarp") or hours ("OnDealsTimeWarpInHour") of managed earnings right
+    /// away with no chip cost or confirmation; the data must be an int.
     /// </summary>
     void OnDealsTimeWarp(IMessage rMessage)
     {
-        int numOffers = (int)rMessage.Data;
+        int numOffers = rMessage.Type == "OnDealsTimeWarp" ? 24 * (int)rMessage.Data : (int)rMessage.Data;
         timewarpEarned = 0;
         for (int i = 0; i < generatorsObj.Length; i++)
         {
@@ -309,7 +311,7 @@ public class ShopManager : MonoBehaviour
                 float tTime = generatorsObj[i].tempTime;
                 double tPerMin = tMoney / tTime * 60;
                 double tPerSec = tPerMin * 60;
-                timewarpEarned += tPerSec * (24 * numOffers);
+                timewarpEarned += tPerSec * numOffers;
             }
         }
 

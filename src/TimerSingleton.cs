@@ -69,6 +69,17 @@ public class TimerSingleton : MonoBehaviour
 
 		mainGen = GameObject.Find ("Generators").GetComponent<MainGeneratorScript> ();
 		nameGenerators = mainGen.genNames_Code;
+		// The managed businesses earned while the game was away; the popup is sent once
+		// GameManager listens.
+		for(int i=0;i<nameGenerators.Length;i++){
+			if(ES2.Exists("btnName_"+nameGenerators[i]+"?tag=HasManager") && ES2.Load<bool>("btnName_"+nameGenerators[i]+"?tag=HasManager")){
+				getTimeManager(nameGenerators[i]);
+			}
+		}
+		float seconds=getTimeOfflineSeconds();
+		if(seconds>offlineSeconds && numOfflineErn>0){
+			MessageDispatcher.SendMessage(this,"OnCheckReward",new double[]{numOfflineErn,seconds},1f);
+		}
 		adplier = true;
 		MessageDispatcher.SendMessage(this,"OnLoginGameServices",0,1f);
 		if(GameObject.Find("Managers/TutorialManager").GetComponent<TutorialManager>().tutorialStats.Length>12 && GameObject.Find("Managers/TutorialManager").GetComponent<TutorialManager>().tutorialStats[10]){
@@ -166,6 +177,7 @@ public class TimerSingleton : MonoBehaviour
 				}
 				
 				double  ganancia = amount * level * totProfit * angelProfit;
+				numOfflineErn += ganancia * residuo1;
 				tempTiempo = timeLeft;
 			}else {
 				tempTiempo=timeLeft-(float)ts.TotalSeconds;

@@ -47,7 +47,7 @@ public class UpgradeCalutulator : MonoBehaviour
             if (multiplier == 1)
             {
                 print("multiplier for x1 ");
-                upgradeAmount = upgradeAmount * percentUpgrade;
+                upgradeAmount = upgradeAmount + (upgradeAmount * percentUpgrade);
                 tempMultiplier = 1;
             }
             else
@@ -82,11 +82,11 @@ public class UpgradeCalutulator : MonoBehaviour
                 }
                 else
                 {
-                    // For x10 and x100 the affordable count is replaced by the fixed count plus
-                    // one, because the loop below starts at 1.
+                    // For x10 and x100 the affordable count is replaced by the fixed count; the
+                    // first step is priced before the loop below, which starts at 1.
                     if(multiplier == 10 || multiplier == 100)
                     {
-                        tempMultiplier = multiplier + 1;
+                        tempMultiplier = multiplier;
                     }
                     upgradeAmount = upgradeAmount + (upgradeAmount * percentUpgrade);
                     tempPercentage = 1;

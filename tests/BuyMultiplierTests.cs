@@ -70,13 +70,13 @@ public class BuyMultiplierTests : GameTest
 	[Fact]
 	public void AManagerHiredThroughTheAdvisorIsChargedOnceHoweverItIsAskedAgain()
 	{
-		MainScene scene = Economy(1000);
+		MainScene scene = Economy(2000);
 		scene.gameManager.OnUpgradeProfit("Lemon");
 		MessageDispatcher.SendMessage(this, "OnHiremanagerFromAdvisor", 0, 0);
 		MessageDispatcher.SendMessage(this, "OnHiremanagerFromAdvisor", 0, 0);
 		scene.gameManager.OnBuyManager("Lemon");
 		Assert.True(scene.generators[0].hasManagerGen);
 		Assert.True(ES2.Load<bool>("btnName_Lemon?tag=HasManager"));
-		Assert.Equal(1000 - 4 - 500, scene.money.totalMoney, 4);
+		Assert.Equal(2000 - 4 - 500, scene.money.totalMoney, 4);
 	}
 }

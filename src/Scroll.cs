@@ -35,6 +35,7 @@ public class Scroll : MonoBehaviour
         MessageDispatcher.AddListener("OnSetAdMultiplier", OnSetAdMultiplier, true);
         MessageDispatcher.AddListener("OnUpdateTickerData", OnUpdateTickerData, true);
         OnStart = true;
+        StartCoroutine(OnUpdateTextRunning());
 
         // Asks for an immediate refresh so the ticker has text before the first scroll.
         MessageDispatcher.SendMessage(this, "OnUpdateTickerData", 0, 1);

@@ -151,9 +151,8 @@ public class UnlockSript : MonoBehaviour
                             tempNumLevel = numLevels[tempUnlocked];
                     }
 
-                    // TotalUnlocks goes up by one per check, not by one per milestone, even when
-                    // several milestones are granted in the same pass.
-                    totalUnlocks = ES2.Load<int>("TotalUnlocks_" + moneymanager.worldName)+1;                    
+                    // TotalUnlocks goes up by one per milestone granted in this pass.
+                    totalUnlocks = ES2.Load<int>("TotalUnlocks_" + moneymanager.worldName) + tempUnlocked - original;                    
                     ES2.Save(totalUnlocks, "TotalUnlocks_" + moneymanager.worldName);
 
                     ES2.Save(tempUnlocked, "btnName_" +nameString + "?tag=Unlocked");
@@ -169,6 +168,8 @@ public class UnlockSript : MonoBehaviour
                 {
                     OnCheckLevelDoubleSpeed(tempUnlocked);    
                     tempUnlocked++;
+                    if (tempUnlocked >= numLevels.Length)
+                        OnDoneUnlock = true;
                     ES2.Save(tempUnlocked, "btnName_" +nameString + "?tag=Unlocked");
 
                     totalUnlocks = ES2.Load<int>("TotalUnlocks_" + moneymanager.worldName) + 1;

@@ -265,6 +265,7 @@ public class UpGradeScript : MonoBehaviour
             }
 
         }
+        System.Array.Resize(ref ArrayTocheck, count);
 
         OnStarChecking = true; //start checking
         StartCoroutine(OnCheckBuy());

@@ -202,9 +202,8 @@ public class AdvisorScript : MonoBehaviour
                 // The milestone index is reloaded for the chosen generator, because level
                 // currently holds the value of the last loop pass.
                 level = ES2.Load<int>("btnName_" + nameGen[index_cost] + "?tag=Unlocked");
-                // The message is looked up by index_cost within that generator's own unlockMessage
-                // array, so that array needs at least index_cost + 1 entries.
-                string message = genUnlocks_Levels[index_cost].unlockMessage[index_cost];
+                // The message is that of the same next milestone as the level shown.
+                string message = genUnlocks_Levels[index_cost].unlockMessage[level];
 
                 textMessage[0].text = "Upgrade your " + nameGenString[index_cost] + " to Level " + genUnlocks_Levels[index_cost].numLevels[level] + " and you get " + message;
                 textMessage[1].text = "Upgrade your " + nameGenString[index_cost] + " to Level " + genUnlocks_Levels[index_cost].numLevels[level] + " and you get " + message;
@@ -746,9 +745,7 @@ public class AdvisorScript : MonoBehaviour
                 }
                 else
                 {
-                    // Each cost is compared with its neighbour, not with highestTip. With costs
-                    // 50, 10, 20 the index ends at 2.
-                    if (tips[i] > tips[i - 1])
+                    if (tips[i] > highestTip)
                     {
                         highestTip = tips[i];
                         index = i;

@@ -275,14 +275,15 @@ public class InvestorManager : MonoBehaviour
 	public void OnClaimInvestorsConfirmation (string name)
 	{
 		if (name == "yes") {
+			bool claimWithChips = noresetClaim;
 			double dataTempGold = 0;
 			MessageDispatcher.SendMessage (this, "PopButton", 1, 0);
 			// The reset count increments from the stored value, not the field.
 			TotalReset = ES2.Load<int> ("TotalReset" + nameWorld) + 1;
 			ES2.Save<int> (TotalReset, "TotalReset" + nameWorld);
 			OnCloseClaimPopup ();
-			// This closes the chips popup and clears noresetClaim. The branch below therefore
-			// always takes the reset path, and the chip charge path is not reached from here.
+			// This closes the chips popup and clears noresetClaim; the branch below tests the value
+			// kept above.
 			OnCloseClaimWithChipsPopup ();
 			// The bonus base is pending plus owned staff minus sacrificed staff, computed before
 			// the pending count is zeroed below. Example: 50 pending, 200 owned, 10 sacrificed at
@@ -299,7 +300,7 @@ public class InvestorManager : MonoBehaviour
 			noresetClaim = false;
 			TotalAngelToClaimText.text = MoneyManagerObj.GetStringForValueTemp (numAngelInvestor);
 			TotalAngelToClaimTextPort.text = MoneyManagerObj.GetStringForValueTemp (numAngelInvestor);
-			if (!noresetClaim) {
+			if (!claimWithChips) {
 				MessageDispatcher.SendMessage (this, "OnResetAllGenerator", GoldAmoutTemp, 0);
 				MessageDispatcher.SendMessage (this, "OnResetAllDataAngle", 0, 0);
 				MessageDispatcher.SendMessage (this, "OnResetAllData", 0, 0);
@@ -380,9 +381,7 @@ public class InvestorManager : MonoBehaviour
 		TotalAngel = 0;
 		ES2.Save<double> (TotalAngel, "TotalAngel_" + MoneyManagerObj.worldName);
 		ES2.Save<double> (0, "TotalLifeTimeEarning" + nameWorld);
-		// This key is spelled differently from the TotalAngelSacrifice_ key that is loaded
-		// elsewhere.
-		ES2.Save<double> (0, "TotalAngelScrifice" + nameWorld);
+		ES2.Save<double> (0, "TotalAngelSacrifice_" + nameWorld);
 		ES2.Save<int> (0, "TotalUpgrades" + nameWorld);
 		ES2.Save<int> (0, "TotalAngelUnlock" + nameWorld);
 		ES2.Save<int> (0, "GoldUnlock_" + nameWorld);

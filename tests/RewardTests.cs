@@ -1,0 +1,346 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using com.ootii.Messages;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Rewards and timed offers: J9 bonus coins, J10 daily chips, J16 launch-time ads, J18 the timed
+/// free reward, J23 the prize wheel with its tutorial, J24 the starter pack.
+/// </summary>
+public class RewardTests : GameTest
+{
+	SpinnerTutorial tutorial;
+	GameObject deal;
+
+	static bool Weekend => DateTime.Now.DayOfWeek == DayOfWeek.Saturday || DateTime.Now.DayOfWeek == DayOfWeek.Sunday;
+
+	/// <summary>
+	/// Businesses B0.. with fixed prices 100, 200, .., each level earning 10 a second.
+	/// </summary>
+	static MainScene Economy(int count)
+	{
+		MainScene scene = MainScene.Build(1e6, Enumerable.Range(0, count)
+			.Select(i => new MainScene.Business("B" + i, "Shop " + i, 100 * (i + 1), 0, 10, 1f, 100)).ToArray());
+		EngineHost.Step();
+		return scene;
+	}
+
+	static void Buy(MainScene scene, int index, double levels) => MessageDispatcher.SendMessage(scene, "OnAdvisorUpgrade" + "B" + index, levels, 0);
+
+	static void Hire(MainScene scene) => MessageDispatcher.SendMessage(scene, "OnB0", "HireManager", 0);
+
+	static Func<int> Count(string type, object data)
+	{
+		int n = 0;
+		MessageDispatcher.AddListener(type, m => n += data.Equals(m.Data) ? 1 : 0, true);
+		return () => n;
+	}
+
+	static string Text(GameObject o) => o.GetComponentInChildren<TextMeshProUGUI>().text;
+
+	/// <summary>
+	/// A day stamp saved as the game saves it, the given hours ago.
+	/// </summary>
+	static void Back(string key, double hours) => ES2.Save(Convert.ToString(DateTime.Now.AddHours(-hours)), key);
+
+	/// <summary>
+	/// The quit or pause stamps moved back, as the clock would have moved on while away.
+	/// </summary>
+	static void Away(double seconds)
+	{
+		string then = DateTime.Now.AddSeconds(-seconds).ToBinary().ToString();
+		ES2.Save(then, "sysString");
+		ES2.Save(then, "sysString_");
+	}
+
+	static void Shop(MainScene scene)
+	{
+		ShopManager shop = Script<ShopManager>("Shop");
+		shop.generatorsObj = scene.generators;
+		shop.mainGen = scene.mainGen;
+		shop.MoneyManagerObj = scene.money;
+		shop.goldNumberText = shop.goldNumberTextPort = shop.numberEarnText = shop.numberEarnTextLand = shop.TestTextPreMinute = MainScene.Text("Text", shop.gameObject);
+		shop.onConfimationPopup = shop.OnDonthaveGold = shop.onConfimationPopupLand = shop.OnDonthaveGoldLand = MainScene.Node("Popup", shop.gameObject);
+		shop.iapBtns = shop.iapBtnsPort = shop.specialBtn = new GameObject[0];
+		shop.gameObject.SetActive(true);
+	}
+
+	void Deal()
+	{
+		deal = MainScene.Node("Deal", null, !Weekend);
+		MainScene.Node("WeekendDealsHandler").AddComponent<WeekendDealsHandler>().dealBtns = new[] { deal };
+	}
+
+	static BonusController Bonus(MainScene scene, float wait = 1f)
+	{
+		BonusController bonus = Script<BonusController>("Bonus");
+		bonus.generators = scene.generators;
+		bonus.BottomBunos = MainScene.Nodes("Bottom", bonus.gameObject, 2);
+		bonus.coinObj = MainScene.Nodes("Coin", bonus.gameObject, 2);
+		bonus.coinRef = MainScene.Nodes("Ref", bonus.gameObject, 2);
+		bonus.tmproPrefab = MainScene.Node("Cash", null, false);
+		bonus.tmproPrefab.AddComponent<TextMeshPro>();
+		bonus.coinPrefab = MainScene.Node("CoinFx", null, false);
+		bonus.delayTimeCoin = new[] { wait, wait + 0.7f };
+		bonus.timeCoin = new[] { wait };
+		bonus.timeMoveCoin = wait;
+		bonus.gameObject.SetActive(true);
+		return bonus;
+	}
+
+	/// <summary>
+	/// The daily chips of six slots paying 1..6, and the free reward of 5 chips every 10 s.
+	/// </summary>
+	static (DailyRewardScript, RewardManager) Rewards()
+	{
+		DailyRewardScript daily = Script<DailyRewardScript>("DailyRewardManager");
+		GameObject d = daily.gameObject;
+		daily.dailyRewardbtn = MainScene.Node("Btn", d);
+		daily.dailyRewardbtnPort = MainScene.Node("BtnPort", d);
+		daily.rewardText = MainScene.Nodes("Text", d, 6).Select(o => o.AddComponent<TextMeshProUGUI>()).ToArray();
+		daily.rewardTextPort = MainScene.Nodes("TextPort", d, 6).Select(o => o.AddComponent<TextMeshProUGUI>()).ToArray();
+		daily.coverReward = MainScene.Nodes("Cover", d, 6);
+		daily.coverRewardPort = MainScene.Nodes("CoverPort", d, 6);
+		daily.rewardNum = new[] { 1, 2, 3, 4, 5, 6 };
+		d.SetActive(true);
+		RewardManager free = Script<RewardManager>("RewardManager");
+		GameObject[] o = MainScene.Nodes("Part", free.gameObject, 10);
+		free.shoprewardLand = o[0];
+		free.shoprewardPort = o[1];
+		free.shoprewardLandDis = o[2];
+		free.shoprewardPortDis = o[3];
+		free.rewardPopup = o[4];
+		free.rewardPopupClaim = o[5];
+		free.rewardPopupPort = o[6];
+		free.rewardPopupClaimPort = o[7];
+		free.rewardbtn = o[8];
+		free.rewardbtnPort = o[9];
+		free.rewardText = free.rewardTextClaim = free.rewardTextPort = free.rewardTextClaimPort = MainScene.Text("Text", free.gameObject);
+		free.rewardName = new[] { "Chips" };
+		free.rewardNum = new[] { 5 };
+		free.rewardTime = 10;
+		free.gameObject.SetActive(true);
+		return (daily, free);
+	}
+
+	static LaunchTimeManager Launch()
+	{
+		LaunchTimeManager launch = Script<LaunchTimeManager>("LaunchTimeManager");
+		launch.launchPopup = new[] { MainScene.Node("Popup", launch.gameObject) };
+		MainScene.Text("LookingToLunch/MessageText", launch.launchPopup[0]);
+		launch.launchbtnMain = MainScene.Nodes("LaunchBtn", launch.gameObject, 2);
+		launch.gameObject.SetActive(true);
+		EngineHost.Step();
+		return launch;
+	}
+
+	static GameObject[] Steps(string name, GameObject parent)
+	{
+		GameObject[] steps = MainScene.Nodes(name, parent, 2);
+		foreach (GameObject step in steps)
+		{
+			MainScene.Nodes("Part", step, 2);
+			MainScene.Text("Message", step);
+		}
+		return steps;
+	}
+
+	/// <summary>
+	/// The wheel with its tutorial: slice 0 a x2 multiplier for 60 s, 1 ten chips, 2 three hours
+	/// of time warp.
+	/// </summary>
+	SpinHandler Wheel()
+	{
+		tutorial = Script<SpinnerTutorial>("SpinnerTutorial");
+		tutorial.TutorialPanels = new[] { MainScene.Node("Panel", tutorial.gameObject) };
+		tutorial.TutorialObj = Steps("Step", tutorial.gameObject);
+		tutorial.TutorialObjPort = Steps("StepPort", tutorial.gameObject);
+		tutorial.tutorialMessage = new[] { "Spin!", "Tap to spin" };
+		tutorial.tutorialActive = new List<bool> { false, false };
+		tutorial.gameObject.SetActive(true);
+		SpinHandler spin = Script<SpinHandler>("SpinHandler");
+		GameObject panel = MainScene.Node("Wheel", spin.gameObject);
+		MainScene.Node("ExitBtn", panel).AddComponent<Button>();
+		MainScene.Text("DefaultPanel/Time-x/Time", panel);
+		MainScene.Text("DefaultPanel/Time-x/Multiplier", panel);
+		MainScene.Nodes("Part", panel, 3);
+		MainScene.Node("Spin", panel);
+		GameObject result = MainScene.Node("Result", panel);
+		MainScene.Node("okaybtn", result).AddComponent<Button>();
+		MainScene.Node("RewardIcon", result).AddComponent<Image>();
+		MainScene.Text("RewardText", result);
+		spin.SpinWheelPanel = new[] { panel };
+		spin.wheelObj = new GameObject[0];
+		spin.freespinBtn = new[] { MainScene.Text("SpinBtn", spin.gameObject).gameObject };
+		spin.Rewards = new[] { "Multiplier", "Chips", "TimeWarp" };
+		spin.giveRewards = new double[] { 2, 10, 3 };
+		spin.givetimeEvent = new float[] { 60, 0, 0 };
+		spin.rewardIcons = new[] { new Sprite(), new Sprite(), new Sprite() };
+		Deal();
+		spin.gameObject.SetActive(true);
+		return spin;
+	}
+
+	StartPackScript Pack(MainScene scene)
+	{
+		StartPackScript pack = Script<StartPackScript>("StarterPack");
+		pack.mainMoney = scene.money;
+		pack.PackPopup = MainScene.Nodes("Popup", pack.gameObject, 2);
+		pack.starterPackBtns = MainScene.Nodes("PackBtn", pack.gameObject, 2);
+		pack.MoneyStrings = new[] { MainScene.Text("Price", pack.gameObject).gameObject };
+		pack.TimerString = new[] { MainScene.Text("Timer", pack.gameObject).gameObject };
+		pack.TimerStringBtn = new[] { MainScene.Text("BtnTimer", pack.gameObject).gameObject };
+		pack.timeEvent = 100;
+		Deal();
+		pack.gameObject.SetActive(true);
+		return pack;
+	}
+
+	[Fact]
+	public void TheDailyChipsComeADayAfterTheLastClaimAndArePaidBySlot()
+	{
+		MainScene scene = Economy(1);
+		(DailyRewardScript daily, _) = Rewards();
+		Assert.False(daily.dailyRewardbtn.activeSelf);
+		Assert.Equal("2 Chips", daily.rewardTextPort[1].text);
+		for (int day = 0; day < 2; day++)
+		{
+			Relaunch();
+			Back("PlayDate", 25);
+			scene = Economy(1);
+			(daily, _) = Rewards();
+			Assert.True(daily.dailyRewardbtn.activeSelf);
+			Assert.False(daily.coverReward[day].activeSelf);
+			Assert.True(daily.coverReward[day + 1].activeSelf);
+			daily.OnCollectReward();
+			Assert.False(daily.dailyRewardbtnPort.activeSelf);
+		}
+		Assert.Equal(1 + 2, scene.money.TotalGold);
+	}
+
+	[Fact]
+	public void TheStreakStartsAgainAfterAMissedDayOrTheSixthClaim()
+	{
+		ES2.Save(3, "numReward");
+		Back("PlayDate", 50);
+		MainScene scene = Economy(1);
+		(DailyRewardScript daily, _) = Rewards();
+		Assert.False(daily.coverReward[0].activeSelf);
+		Assert.True(daily.coverReward[3].activeSelf);
+		daily.OnCollectReward();
+		Assert.Equal(1, scene.money.TotalGold);
+
+		Relaunch();
+		ES2.Save(5, "numReward");
+		Back("PlayDate", 25);
+		scene = Economy(1);
+		Rewards().Item1.OnCollectReward();
+		Assert.Equal(1 + 6, scene.money.TotalGold);
+		Assert.Equal(0, ES2.Load<int>("numReward"));
+	}
+
+	[Fact]
+	public void AResumeChecksTheDayAgain()
+	{
+		Economy(1);
+		(DailyRewardScript daily, _) = Rewards();
+		EngineHost.Pause(true);
+		Back("PlayDate", 23);
+		EngineHost.Pause(false);
+		Assert.False(daily.dailyRewardbtn.activeSelf);
+		EngineHost.Pause(true);
+		Back("PlayDate", 25);
+		EngineHost.Pause(false);
+		Assert.True(daily.dailyRewardbtn.activeSelf);
+	}
+
+	[Fact]
+	public void AFreeRewardIsReadyAfterItsTimeAndPaysItsChips()
+	{
+		Economy(1);
+		(_, RewardManager free) = Rewards();
+		EngineHost.Run(1.6f);
+		Assert.False(free.rewardbtn.activeSelf);
+		Assert.True(free.shoprewardLandDis.activeSelf);
+
+		Relaunch();
+		MainScene scene = Economy(1);
+		(_, free) = Rewards();
+		EngineHost.Run(1.6f);
+		Assert.True(free.rewardbtnPort.activeSelf);
+		Assert.True(free.shoprewardLand.activeSelf);
+		free.OnStartRewardTime();
+		Assert.True(free.rewardPopup.activeSelf);
+		Assert.Equal("5 Chips", free.rewardText.text);
+		free.OncloseRewardPopup();
+		MessageDispatcher.SendMessage(this, "OnShowReward", 0, 0);
+		Assert.True(free.rewardPopupClaim.activeSelf);
+		free.OnCloseClaimReward();
+		Assert.Equal(5, scene.money.TotalGold);
+		Assert.False(free.rewardbtn.activeSelf);
+		EngineHost.Run(9.9f);
+		Assert.False(free.rewardbtn.activeSelf);
+		EngineHost.Run(0.2f);
+		Assert.True(free.rewardbtn.activeSelf);
+	}
+
+	[Fact]
+	public void TimeAwayCountsTowardTheFreeReward()
+	{
+		Economy(1);
+		(_, RewardManager free) = Rewards();
+		free.rewardTime = 100;
+		EngineHost.Run(1.6f);
+		free.OncloseRewardPopup();
+		Relaunch();
+		Away(60);
+		Economy(1);
+		(_, free) = Rewards();
+		EngineHost.Run(1.6f);
+		Assert.False(free.rewardbtn.activeSelf);
+		// About 40 s were left at the quit.
+		Relaunch();
+		Away(50);
+		Economy(1);
+		(_, free) = Rewards();
+		EngineHost.Run(1.6f);
+		Assert.True(free.rewardbtn.activeSelf);
+	}
+
+	[Fact]
+	public void ATimeWarpRewardPaysHoursOfManagedEarnings()
+	{
+		MainScene scene = Economy(1);
+		Shop(scene);
+		Buy(scene, 0, 1);
+		Hire(scene);
+		(_, RewardManager free) = Rewards();
+		free.rewardName = new[] { "TimeWarp" };
+		free.rewardNum = new[] { 2 };
+		free.OnStartRewardTime();
+		Assert.Equal("2 TimeWarp", free.rewardTextClaim.text);
+		double money = scene.money.totalMoney;
+		free.OnCloseClaimReward();
+		Assert.Equal(money + 2 * 3600 * 10, scene.money.totalMoney, 4);
+	}
+
+	[Fact]
+	public void TheDailyAndTheFreeRewardButtonsTakeTurns()
+	{
+		ES2.Save(true, "hasReward");
+		ES2.Save(0f, "rewardtimeleft");
+		ES2.Save(0, "numReward");
+		Back("PlayDate", 25);
+		Economy(1);
+		(DailyRewardScript daily, RewardManager free) = Rewards();
+		EngineHost.Run(1.6f);
+		Assert.True(free.hasReward);
+		Assert.False(free.rewardbtn.activeSelf);
+		daily.OnCollectReward();
+		Assert.True(free.rewardbtn.activeSelf);
+	}
+}

@@ -154,9 +154,9 @@ public class LaunchTimeManager : MonoBehaviour
 
 			string currentDate = System.Convert.ToString (newDate);
 			ES2.Save<string> (currentDate, "Launchbutton");
-			// The restored count is not saved here, so it is written only by the next ad or by
-			// OnCheckCount.
+			// The restored count is saved with the new day, so a relaunch the same day keeps it.
 			numLunchAds = 5;
+			ES2.Save<int> (numLunchAds, "LaunchTimeAds");
 			OnCheckingButton ();
 			}
 		} else {

@@ -259,6 +259,65 @@ public class RewardTests : GameTest
 	}
 
 	[Fact]
+	public void FiveLaunchAdsADayEachCutTheLaunchTime()
+	{
+		ES2.Save(3600f, "OpenResort");
+		LaunchTimeManager launch = Launch();
+		Func<int> cuts = Count("OnReduceTimeLaunch", 10800f);
+		Assert.True(launch.launchbtnMain[0].activeSelf);
+		MessageDispatcher.SendMessage(this, "OnLaunchAds", 0, 0);
+		launch.OnShowLaunchPopup();
+		Assert.Equal("You have 4 more ads you can watch today!", Text(launch.launchPopup[0]));
+		for (int i = 0; i < 4; i++)
+		{
+			MessageDispatcher.SendMessage(this, "OnLaunchAds", 0, 0);
+		}
+		Assert.Equal(5, cuts());
+		Assert.False(launch.launchbtnMain[1].activeSelf);
+		Relaunch();
+		Assert.False(Launch().launchbtnMain[0].activeSelf);
+	}
+
+	[Theory]
+	[InlineData(60f, null, true)]
+	[InlineData(0f, 60f, true)]
+	[InlineData(0f, null, false)]
+	[InlineData(null, 60f, true)]
+	[InlineData(null, 0f, false)]
+	[InlineData(null, null, false)]
+	public void TheAdButtonShowsOnlyWhileALaunchTimerRuns(float? resort, float? oldSchool, bool shown)
+	{
+		if (resort.HasValue)
+		{
+			ES2.Save(resort.Value, "OpenResort");
+		}
+		if (oldSchool.HasValue)
+		{
+			ES2.Save(oldSchool.Value, "OpenOldSchool");
+		}
+		Assert.Equal(shown, Launch().launchbtnMain[0].activeSelf);
+	}
+
+	[Fact]
+	public void TheAdsComeBackADayLaterOrOnRequestAndStaySaved()
+	{
+		ES2.Save(3600f, "OpenResort");
+		ES2.Save(0, "LaunchTimeAds");
+		Back("Launchbutton", 25);
+		Assert.True(Launch().launchbtnMain[0].activeSelf);
+		Relaunch();
+		Assert.True(Launch().launchbtnMain[0].activeSelf);
+
+		ES2.Save(0, "LaunchTimeAds");
+		Relaunch();
+		LaunchTimeManager launch = Launch();
+		Assert.False(launch.launchbtnMain[0].activeSelf);
+		MessageDispatcher.SendMessage(this, "OnCheckCount", 0, 0);
+		Assert.True(launch.launchbtnMain[0].activeSelf);
+		Assert.Equal(5, ES2.Load<int>("LaunchTimeAds"));
+	}
+
+	[Fact]
 	public void AFreeRewardIsReadyAfterItsTimeAndPaysItsChips()
 	{
 		Economy(1);

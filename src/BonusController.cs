@@ -65,9 +65,9 @@ public class BonusController : MonoBehaviour
                 }
 
             }
-            // Exactly five is required; with fewer than five generators in the array this never
+            // Five or more are required; with fewer than five generators in the array this never
             // fires and the check loops every half second.
-            if (checkNum == 5) {             
+            if (checkNum >= 5) {             
                 checkIfcanServe = false;
                 StartCoroutine(OnSelectTime());
             }
@@ -99,12 +99,12 @@ public class BonusController : MonoBehaviour
         BottomBunos[0].SetActive(true);
         BottomBunos[1].SetActive(true);
         coinObj[0].transform.DOLocalMoveX(coinRef[0].transform.localPosition.x, timeMoveCoin).OnComplete(OnDoneRollingCoin);
-        coinObj[1].transform.DOLocalMoveX(coinRef[1].transform.localPosition.x, timeMoveCoin).OnComplete(OnDoneRollingCoin);
+        coinObj[1].transform.DOLocalMoveX(coinRef[1].transform.localPosition.x, timeMoveCoin);
     }
 
     /// <summary>
-    /// Both coins finish after the same duration, so this runs twice and starts two timer
-    /// coroutines.
+    /// Both coins finish after the same duration; only the first coin's tween calls this, so
+    /// each roll starts one timer coroutine.
     /// </summary>
     void OnDoneRollingCoin() {
         coinObj[0].transform.localPosition = posCoin[0];

@@ -201,6 +201,60 @@ public class RewardTests : GameTest
 	}
 
 	[Fact]
+	public void CoinsRollOnceFiveLeadingBusinessesReach25AndOneTapPaysHalfTwoTaps85Percent()
+	{
+		MainScene scene = Economy(7);
+		for (int i = 0; i < 6; i++)
+		{
+			Buy(scene, i, 25);
+		}
+		BonusController bonus = Bonus(scene);
+		EngineHost.Run(3.3f);
+		Assert.True(bonus.BottomBunos[0].activeSelf);
+
+		// The price of B5, the last business bought, is 600.
+		double money = scene.money.totalMoney;
+		bonus.OnBonusCoins(bonus.BottomBunos[0]);
+		EngineHost.Run(0.4f);
+		Assert.Equal(money + 300, scene.money.totalMoney);
+		bonus.OnBonusCoins(bonus.BottomBunos[0]);
+		bonus.OnBonusCoins(bonus.BottomBunos[0]);
+		bonus.OnBonusCoins(bonus.BottomBunos[0]);
+		EngineHost.Run(0.4f);
+		Assert.Equal(money + 300 + 510, scene.money.totalMoney);
+		Assert.Equal("$510", bonus.tmproPrefab.GetComponent<TextMeshPro>().text);
+	}
+
+	[Fact]
+	public void ABusinessBelow25InTheLeadingRunKeepsTheCoinsAway()
+	{
+		MainScene scene = Economy(6);
+		for (int i = 0; i < 6; i++)
+		{
+			Buy(scene, i, i == 1 ? 24 : 25);
+		}
+		Func<int> rolls = Count("PopButton", 5);
+		Bonus(scene);
+		EngineHost.Run(10f);
+		Assert.Equal(0, rolls());
+	}
+
+	[Fact]
+	public void EachRollWaitsOnceSoTheRollsDoNotMultiply()
+	{
+		MainScene scene = Economy(5);
+		for (int i = 0; i < 5; i++)
+		{
+			Buy(scene, i, 25);
+		}
+		Func<int> rolls = Count("PopButton", 5);
+		Bonus(scene, 0.5f);
+		EngineHost.Run(30f);
+		// A roll is a wait of 0.5 or 1.2 s, a countdown and the coins' run of 0.5 s each.
+		Assert.InRange(rolls(), 13, 20);
+	}
+
+	[Fact]
 	public void TheDailyChipsComeADayAfterTheLastClaimAndArePaidBySlot()
 	{
 		MainScene scene = Economy(1);

@@ -34,19 +34,19 @@ public class SpinnerTutorial : MonoBehaviour
 			ES2.Save(tutorialActive,"SpinnerTutorial");
 		}
 
+		MessageDispatcher.AddListener("SpinnerTutorial",OnShowTutorial,true);
+		MessageDispatcher.AddListener("SpinnerTutorialClose",OnTutorialClose,true);
+
 		if(ES2.Exists("ExplorationTutorial"))
 		{
 			List<bool> tempList = ES2.LoadList<bool>("ExplorationTutorial");
-			// Replays step 0 when step 3 of the exploration tutorial is done. It is sent before
-			// the listener below is added, so only a listener already registered would receive it.
+			// Replays step 0 when step 3 of the exploration tutorial is done; the listeners above
+			// are already in place to show it.
 			if(tempList[3])
 			{
 				MessageDispatcher.SendMessage(this,"SpinnerTutorial",0,0);
 			}
 		}
-
-		MessageDispatcher.AddListener("SpinnerTutorial",OnShowTutorial,true);
-		MessageDispatcher.AddListener("SpinnerTutorialClose",OnTutorialClose,true);
 	}
 
 	private void OnDisable()

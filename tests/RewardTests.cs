@@ -456,4 +456,176 @@ public class RewardTests : GameTest
 		daily.OnCollectReward();
 		Assert.True(free.rewardbtn.activeSelf);
 	}
+
+	[Fact]
+	public void TheWheelOpensAfterFourBusinessesInTheResortAndItsMultiplierRunsOut()
+	{
+		EngineHost.Reset("Resort");
+		MainScene scene = Economy(4);
+		for (int i = 0; i < 4; i++)
+		{
+			Buy(scene, i, 1);
+		}
+		SpinHandler spin = Wheel();
+		EngineHost.Run(0.6f);
+		Assert.True(spin.freespinBtn[0].activeSelf);
+		Assert.Equal("Spin!", Text(tutorial.TutorialObj[0].transform.GetChild(2).gameObject));
+		spin.OnShowSpinner();
+		Assert.True(spin.SpinWheelPanel[0].activeSelf);
+		Assert.False(tutorial.TutorialObj[0].activeSelf);
+		Assert.True(tutorial.TutorialObjPort[1].activeSelf);
+
+		MessageDispatcher.SendMessage(this, "OnSpinnerGiveReward", 0, 0);
+		Assert.Equal(20, scene.generators[0].earningsPerCycle);
+		Assert.Equal("x2", Text(spin.SpinWheelPanel[0].transform.Find("DefaultPanel/Time-x/Multiplier").gameObject));
+		spin.SpinWheelPanel[0].transform.Find("ExitBtn").GetComponent<Button>().onClick.Invoke();
+		Assert.False(spin.SpinWheelPanel[0].activeSelf);
+		EngineHost.Run(29.5f);
+		Assert.Equal("00:00:30", Text(spin.freespinBtn[0]));
+		EngineHost.Run(31f);
+		Assert.Equal(Weekend, deal.activeSelf);
+		EngineHost.Run(1.1f);
+		Assert.Equal(10, scene.generators[0].earningsPerCycle);
+	}
+
+	[Fact]
+	public void TheWheelStaysLockedBelowFourBusinessesOrOutsideTheResortAndBanker()
+	{
+		EngineHost.Reset("Banker");
+		MainScene scene = Economy(4);
+		for (int i = 0; i < 3; i++)
+		{
+			Buy(scene, i, 1);
+		}
+		SpinHandler spin = Wheel();
+		Assert.False(spin.freespinBtn[0].activeSelf);
+		Buy(scene, 3, 1);
+		spin.OnCheckingIfCanActive();
+		Assert.True(spin.freespinBtn[0].activeSelf);
+
+		Relaunch();
+		Economy(4);
+		Assert.False(Wheel().freespinBtn[0].activeSelf);
+	}
+
+	[Fact]
+	public void ChipsAndTimeWarpFromTheWheelShowTheirResultAndArePaid()
+	{
+		MainScene scene = Economy(1);
+		Shop(scene);
+		Buy(scene, 0, 1);
+		Hire(scene);
+		SpinHandler spin = Wheel();
+		Transform result = spin.SpinWheelPanel[0].transform.GetChild(6);
+		MessageDispatcher.SendMessage(this, "OnSpinnerGiveReward", 1, 0);
+		Assert.Equal("10 Chips", Text(result.gameObject));
+		Assert.Equal(10, scene.money.TotalGold);
+		double money = scene.money.totalMoney;
+		MessageDispatcher.SendMessage(this, "OnSpinnerGiveReward", 2, 0);
+		Assert.Equal("3 Hours Time-Warp", Text(result.gameObject));
+		Assert.Equal(money + 3 * 3600 * 10, scene.money.totalMoney, 4);
+		Assert.True(result.gameObject.activeSelf);
+		result.Find("okaybtn").GetComponent<Button>().onClick.Invoke();
+		Assert.False(result.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheMultiplierCountdownGoesOnAfterARelaunchAndEndsWhileAway()
+	{
+		EngineHost.Reset("Resort");
+		Buy(Economy(1), 0, 1);
+		Wheel();
+		MessageDispatcher.SendMessage(this, "OnSpinnerGiveReward", 0, 0);
+		Relaunch("Resort");
+		Away(19.5);
+		MainScene scene = Economy(1);
+		SpinHandler spin = Wheel();
+		Assert.Equal("00:00:40", Text(spin.SpinWheelPanel[0].transform.Find("DefaultPanel/Time-x/Time").gameObject));
+		Assert.Equal(20, scene.generators[0].earningsPerCycle);
+
+		Relaunch("Resort");
+		Away(60);
+		scene = Economy(1);
+		Wheel();
+		EngineHost.Run(1.1f);
+		Assert.Equal(10, scene.generators[0].earningsPerCycle);
+	}
+
+	[Fact]
+	public void TheSpinnerTutorialShowsStepZeroOnceTheExplorationTutorialIsDone()
+	{
+		ES2.Save(new List<bool> { false, false, false, true }, "ExplorationTutorial");
+		Economy(1);
+		Wheel();
+		Assert.True(tutorial.TutorialObj[0].activeSelf);
+		Assert.True(tutorial.TutorialPanels[0].activeSelf);
+		MessageDispatcher.SendMessage(this, "SpinnerTutorialClose", 0, 0);
+		Relaunch();
+		Economy(1);
+		Wheel();
+		Assert.False(tutorial.TutorialObj[0].activeSelf);
+	}
+
+	[Fact]
+	public void TheStarterPackShowsAfterStep13CountsDownAndRetiresForGood()
+	{
+		MainScene scene = Economy(1);
+		StartPackScript pack = Pack(scene);
+		pack.OnShowStarterPackFromUpgrade();
+		Assert.False(pack.starterPackBtns[0].activeSelf);
+		MessageDispatcher.SendMessage(this, "OnCloseTutorial", 13, 0);
+		pack.OnShowStarterPackFromUpgrade();
+		Assert.True(pack.starterPackBtns[1].activeSelf);
+		EngineHost.Run(9.5f);
+		Assert.Equal("00:01:30", Text(pack.TimerStringBtn[0]));
+		EngineHost.Run(91f);
+		Assert.False(pack.starterPackBtns[0].activeSelf);
+		Assert.Equal(Weekend, deal.activeSelf);
+
+		Relaunch();
+		pack = Pack(Economy(1));
+		pack.OnShowStarterPackFromUpgrade();
+		EngineHost.Step();
+		Assert.False(pack.starterPackBtns[0].activeSelf);
+		Assert.Equal(Weekend, deal.activeSelf);
+	}
+
+	[Fact]
+	public void ABoughtStarterPackPaysABillionAndRetiresAndShowsTheStorePrice()
+	{
+		MainScene scene = Economy(1);
+		MessageDispatcher.SendMessage(this, "OnCloseTutorial", 13, 0);
+		StartPackScript pack = Pack(scene);
+		pack.OnShowStarterPackFromUpgrade();
+		double money = scene.money.totalMoney;
+		MessageDispatcher.SendMessage(this, "OnSuccessBuyStarterPack", 0, 0);
+		EngineHost.Step();
+		Assert.Equal(money + 1e9, scene.money.totalMoney);
+		Assert.False(pack.starterPackBtns[0].activeSelf);
+
+		IAP_Script store = GameObject.Find("GameTimer").GetComponent<IAP_Script>();
+		store.StringtempCurrency = new[] { "", "", "", "", "", "", "", "$4.99" };
+		store.LoadMoneyCurrency = true;
+		EngineHost.Run(4.1f);
+		Assert.Equal("$4.99", Text(pack.MoneyStrings[0]));
+	}
+
+	[Fact]
+	public void TimeSpentPausedCountsTowardTheStarterPack()
+	{
+		MainScene scene = Economy(1);
+		MessageDispatcher.SendMessage(this, "OnCloseTutorial", 13, 0);
+		StartPackScript pack = Pack(scene);
+		pack.OnShowStarterPackFromUpgrade();
+		EngineHost.Pause(true);
+		Away(59.5);
+		EngineHost.Pause(false);
+		EngineHost.Step();
+		Assert.Equal("00:00:40", Text(pack.TimerString[0]));
+		EngineHost.Pause(true);
+		Away(50);
+		EngineHost.Pause(false);
+		EngineHost.Step();
+		Assert.False(pack.starterPackBtns[0].activeSelf);
+	}
 }

@@ -10,13 +10,6 @@ using Xunit;
 /// </summary>
 public class BuyMultiplierTests : GameTest
 {
-	static MainScene Economy(double money)
-	{
-		MainScene scene = MainScene.Build(money, Lemon, News);
-		EngineHost.Step();
-		return scene;
-	}
-
 	/// <summary>
 	/// The levels from..from + count - 1, each the first level's price times (1 + rate)^level.
 	/// </summary>

@@ -1,4 +1,3 @@
-using System;
 using com.ootii.Messages;
 using TMPro;
 using UnityEngine;
@@ -10,13 +9,6 @@ using Xunit;
 /// </summary>
 public class EconomyTests : GameTest
 {
-	static MainScene Economy(double money)
-	{
-		MainScene scene = MainScene.Build(money, Lemon, News);
-		EngineHost.Step();
-		return scene;
-	}
-
 	[Fact]
 	public void BuyingALevelChargesItsPriceRaisesLevelAndEarningsAndChecksMilestones()
 	{
@@ -85,9 +77,8 @@ public class EconomyTests : GameTest
 		scene.gameManager.OnBuyManager("Lemon");
 		Relaunch();
 		// Two hours away: the quit's stamps are moved back as the clock would have moved on.
-		string twoHoursAgo = DateTime.Now.AddHours(-2).ToBinary().ToString();
-		ES2.Save(twoHoursAgo, "sysString");
-		ES2.Save(twoHoursAgo, "sysString_");
+		Away("sysString", 7200);
+		Away("sysString_", 7200);
 
 		scene = Economy(1000);
 		EngineHost.Run(1.1f);

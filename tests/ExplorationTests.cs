@@ -74,7 +74,6 @@ public class ExplorationTests : GameTest
 		MainScene.Text("NoBoost/Message", warning);
 	}
 
-	static void Away(string key, double seconds) => ES2.Save(DateTime.Now.AddSeconds(-seconds).ToBinary().ToString(), key);
 
 	static void StartMultiplier(double seconds, double multiplier) =>
 		MessageDispatcher.SendMessage(null, "OnStartMultiplierExploration", new[] { seconds, multiplier }, 0);

@@ -41,6 +41,24 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>
+	/// The main scene with the lemonade stand and the newspaper route, after its first frame.
+	/// </summary>
+	protected static MainScene Economy(double money)
+	{
+		MainScene scene = MainScene.Build(money, Lemon, News);
+		EngineHost.Step();
+		return scene;
+	}
+
+	/// <summary>
+	/// Moves a saved time stamp back by seconds, as the clock would have moved on while away.
+	/// </summary>
+	protected static void Away(string key, double seconds)
+	{
+		ES2.Save(DateTime.Now.AddSeconds(-seconds).ToBinary().ToString(), key);
+	}
+
+	/// <summary>
 	/// Quits the game and forgets every object; the saved game stays for the next launch.
 	/// </summary>
 	protected static void Relaunch(string scene = "MainScene")

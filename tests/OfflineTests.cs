@@ -11,8 +11,6 @@ using Xunit;
 /// </summary>
 public class OfflineTests : GameTest
 {
-	static string Ago(double seconds) => DateTime.Now.AddSeconds(-seconds).ToBinary().ToString();
-
 	/// <summary>
 	/// Five levels of Lemon run by a manager, then a relaunch two hours later; gives the scene once
 	/// the popup came, and the earnings TimerSingleton sent it.
@@ -27,8 +25,8 @@ public class OfflineTests : GameTest
 		}
 		scene.gameManager.OnBuyManager("Lemon");
 		Relaunch();
-		ES2.Save(Ago(7200), "sysString");
-		ES2.Save(Ago(7200), "sysString_");
+		Away("sysString", 7200);
+		Away("sysString_", 7200);
 		double sent = 0;
 		scene = MainScene.Build(1000, Lemon);
 		MessageDispatcher.AddListener("OnCheckReward", m => sent = ((double[])m.Data)[0], true);
@@ -96,7 +94,7 @@ public class OfflineTests : GameTest
 	{
 		TimerSingleton timer = MainScene.Build(0).timer;
 		Assert.Equal(0, timer.getTimeOfflineSeconds());
-		ES2.Save(Ago(180), "sysString");
+		Away("sysString", 180);
 		Assert.Equal(180, timer.getTimeOfflineSeconds(), 1.0);
 		EngineHost.Pause(true);
 		Assert.Equal(0, timer.getTimeOfflineSeconds(), 1.0);
@@ -114,12 +112,12 @@ public class OfflineTests : GameTest
 		TimerSingleton timer = scene.timer;
 		Assert.Equal(0, timer.getTimeLeft("News"));
 
-		ES2.Save(Ago(1), "sysString_");
+		Away("sysString_", 1);
 		Assert.Equal(2, timer.getTimeLeft("News"), 0.1);
 		Assert.Equal(2, timer.getTimeManager("News"), 0.1);
 		Assert.Equal(0, timer.numOfflineErn);
 
-		ES2.Save(Ago(90), "sysString_");
+		Away("sysString_", 90);
 		Assert.Equal(0, timer.getTimeLeft("News"));
 		Assert.Equal(3, timer.getTimeManager("News"));
 		// 30 cycles of 3 s at the earnings the business itself makes with the ad multiplier on.

@@ -52,9 +52,8 @@ public class RewardTests : GameTest
 	/// </summary>
 	static void Away(double seconds)
 	{
-		string then = DateTime.Now.AddSeconds(-seconds).ToBinary().ToString();
-		ES2.Save(then, "sysString");
-		ES2.Save(then, "sysString_");
+		Away("sysString", seconds);
+		Away("sysString_", seconds);
 	}
 
 	static void Shop(MainScene scene)

@@ -1,11 +1,9 @@
 using com.ootii.Messages;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J6 buying business levels, J7 hiring a manager and earning, and the start of J5: the offline
-/// earnings of a relaunch.
+/// J6 buying business levels, J7 hiring a manager and earning.
 /// </summary>
 public class EconomyTests : GameTest
 {
@@ -64,28 +62,5 @@ public class EconomyTests : GameTest
 		Assert.Equal(396, scene.money.totalMoney, 4);
 		EngineHost.Run(2f);
 		Assert.Equal(396, scene.money.totalMoney, 4);
-	}
-
-	[Fact]
-	public void ARelaunchShowsWhatTheManagedBusinessEarnedWhileAway()
-	{
-		MainScene scene = Economy(1000);
-		for (int i = 0; i < 5; i++)
-		{
-			scene.gameManager.OnUpgradeProfit("Lemon");
-		}
-		scene.gameManager.OnBuyManager("Lemon");
-		Relaunch();
-		// Two hours away: the quit's stamps are moved back as the clock would have moved on.
-		Away("sysString", 7200);
-		Away("sysString_", 7200);
-
-		scene = Economy(1000);
-		EngineHost.Run(1.1f);
-		Transform popup = scene.gameManager.GameScreens[2].transform.Find("OfflineEarningSmallBg");
-		Assert.True(scene.gameManager.GameScreens[2].activeSelf);
-		Assert.Equal("You were offline for 02:00:00", popup.Find("TimeText").GetComponent<TextMeshProUGUI>().text);
-		// 7200 cycles of 1 s, each paying 5 levels of 10, and the part of a cycle the test took.
-		Assert.StartsWith("$360,00", popup.Find("MoneyEarn").GetComponent<TextMeshProUGUI>().text);
 	}
 }

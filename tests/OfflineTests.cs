@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The rest of J5, collecting the offline earnings once or, after the ad, twice; and J25 the
+/// J5 the offline earnings: the relaunch popup, collected once or, after the ad, twice; and J25 the
 /// TimerSingleton: seconds away, time left of a cycle and the scene change.
 /// </summary>
 public class OfflineTests : GameTest
@@ -33,6 +33,17 @@ public class OfflineTests : GameTest
 		EngineHost.Run(1.1f);
 		earned = sent;
 		return scene;
+	}
+
+	[Fact]
+	public void ARelaunchShowsWhatTheManagedBusinessEarnedWhileAway()
+	{
+		MainScene scene = Away(out _);
+		Transform popup = scene.gameManager.GameScreens[2].transform.Find("OfflineEarningSmallBg");
+		Assert.True(scene.gameManager.GameScreens[2].activeSelf);
+		Assert.Equal("You were offline for 02:00:00", popup.Find("TimeText").GetComponent<TextMeshProUGUI>().text);
+		// 7200 cycles of 1 s, each paying 5 levels of 10, and the part of a cycle the test took.
+		Assert.StartsWith("$360,00", popup.Find("MoneyEarn").GetComponent<TextMeshProUGUI>().text);
 	}
 
 	[Fact]

@@ -306,10 +306,6 @@ public class InvestorManager : MonoBehaviour
 				MessageDispatcher.SendMessage (this, "OnResetAllData", 0, 0);
 				MessageDispatcher.SendMessage (this, "OnRestMenuTriggers", 0, 0);
 				MessageDispatcher.SendMessage (this, "OnResetTotalMoney", 0, 0);
-				// These values are read but not used; only the zeroing below takes effect.
-				int tempGoldUnlock = ES2.Load<int> ("GoldUnlock_" + nameWorld);
-				int tempGoldUnlockDoubleSpeed = ES2.Load<int> ("GoldUnlock_DoubleSpeed_" + nameWorld);
-				int tempGoldUnlockMultiplier = ES2.Load<int> ("GoldUnlock_Multiplier_" + nameWorld);
 				ES2.Save<int> (0, "GoldUnlock_" + nameWorld);
 				ES2.Save<int> (0, "GoldUnlock_DoubleSpeed_" + nameWorld);
 				ES2.Save<int> (0, "GoldUnlock_Multiplier_" + nameWorld);

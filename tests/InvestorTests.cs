@@ -43,12 +43,6 @@ public class InvestorTests : GameTest
 		EngineHost.Step();
 		MessageDispatcher.SendMessage(this, "OnIncrementGold", chips, 0);
 		scene.gameManager.OnUpgradeProfit("Lemon");
-		// The programmers' upgrades, which the first commit does not hold, save these keys; a
-		// claim with reset loads them.
-		foreach (string key in new[] { "GoldUnlock_", "GoldUnlock_DoubleSpeed_", "GoldUnlock_Multiplier_" })
-		{
-			ES2.Save(0, key + "World1");
-		}
 	}
 
 	void Earn(double money) => MessageDispatcher.SendMessage(this, "OnIncrementMoney", money, 0);

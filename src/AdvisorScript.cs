@@ -66,10 +66,8 @@ public class AdvisorScript : MonoBehaviour
                 adviseOkaybtn[i].transform.Find("HireBtn")
                                                 .GetComponent<Button>().onClick.AddListener(() =>
                                                 {
-                                                    // OnUpgradeMultipler overwrites typeUpgrade before
-                                                    // OnUpgrade runs. Only the type changes.
-                                                    // genStringToUpgrade and numberOfUpgrade keep
-                                                    // whatever the last cost_To_* call stored.
+                                                    // OnUpgradeMultipler sets typeUpgrade to the
+                                                    // row's type before OnUpgrade runs.
                                                     OnUpgradeMultipler(tempString);
                                                 });
 
@@ -617,12 +615,19 @@ public class AdvisorScript : MonoBehaviour
     
     #endregion
     /// <summary>
-    /// Entry point for the per-row buttons in the multi-tip view. The row's type replaces whichever
-    /// type was computed last.
+    /// Entry point for the per-row buttons in the multi-tip view. The upgrade, unlock and manager
+    /// rows reckon their own tip again, since every cost_To_* call overwrites the shared fields;
+    /// then the row's type replaces whichever type was computed last.
     /// </summary>
     public void OnUpgradeMultipler(string stringName)
     {
         MessageDispatcher.SendMessage(this, "PopButton", 1, 0);
+        if (stringName == "Upgrade")
+            cost_To_Advise();
+        else if (stringName == "Unlock")
+            cost_To_UnlockGenerator();
+        else if (stringName == "HireManager")
+            cost_To_HireManagerGenerator();
         typeUpgrade = stringName;
         OnUpgrade();
     }

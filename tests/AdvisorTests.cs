@@ -168,6 +168,12 @@ public class AdvisorTests : GameTest
 		advisor.adviseOkaybtn_Port[4].transform.Find("HireBtn").GetComponent<Button>().onClick.Invoke();
 		Assert.Equal(5, scene.money.TotalGold);
 		Assert.Equal(3, ES2.Load<double>("btnName_Lemon?tag=permanentMultiplier"));
+
+		// The chips tip was reckoned last; the upgrade row still buys its own levels at its price.
+		advisor.adviseOkaybtn[0].transform.Find("HireBtn").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal(3, scene.generators[0].levelItem);
+		Assert.Equal(0, scene.generators[1].levelItem);
+		Assert.Equal(1000 - 4 * 1.07 - 4 * 1.07 * 1.07, scene.money.totalMoney, 4);
 	}
 
 	[Fact]

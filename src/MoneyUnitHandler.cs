@@ -31,6 +31,12 @@ public class MoneyUnitHandler : MonoBehaviour
 		}
 		int unit = Math.Min((int)Math.Floor(Math.Log10(Math.Abs(value)) / 3) - 2, units.Length - 1);
 		double scaled = value / Math.Pow(10, 3 * (unit + 2));
+		// An amount that rounds up to a thousand of its unit is written in the next unit.
+		if (Math.Abs(scaled) >= 999.9995 && unit < units.Length - 1)
+		{
+			unit++;
+			scaled /= 1000;
+		}
 		return scaled.ToString("N3", CultureInfo.InvariantCulture) + " " + units[unit];
 	}
 }

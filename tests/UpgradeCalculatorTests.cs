@@ -37,6 +37,13 @@ public class UpgradeCalculatorTests : GameTest
 			Assert.Equal(price, calc.upText.text);
 			Assert.Equal(covered, calc.upBtn.interactable);
 		}
+
+		// A price that rounds up to a thousand millions is written in billions.
+		calc = Calculator(0);
+		calc.upgradeAmount = 999999999;
+		calc.percentUpgrade = 0;
+		EngineHost.Step();
+		Assert.Equal("$1.000 Billion", calc.upText.text);
 	}
 
 	[Fact]

@@ -108,7 +108,9 @@ public class AdvisorTests : GameTest
 
 		advisor.OnUpgrade();
 		Assert.Equal(30, scene.generators[1].levelItem);
-		Assert.True(scene.money.totalMoney < 4000);
+		// 30,000 less levels 1 to 29 at 60 * 1.15^level, with the power in floats as the game
+		// reckons it: 26,024.70.
+		Assert.Equal(3975.30, scene.money.totalMoney, 2);
 	}
 
 	[Fact]

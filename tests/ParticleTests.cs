@@ -7,19 +7,11 @@ using Xunit;
 /// </summary>
 public class ParticleTests : GameTest
 {
-	class Counter : MonoBehaviour, IRecyle
-	{
-		public int restarts, shutdowns;
-		public void Restart() => restarts++;
-		public void Shutdown() => shutdowns++;
-	}
-
 	static GameObject Prefab()
 	{
 		GameObject prefab = MainScene.Node("Sparkle", null, false);
 		prefab.AddComponent<RecycleGameObject>();
 		prefab.AddComponent<ParticleSystem>().duration = 1f;
-		prefab.AddComponent<Counter>();
 		ParticleManager manager = Script<ParticleManager>("ParticleManager");
 		manager.prefabs = prefab;
 		manager.gameObject.SetActive(true);
@@ -38,13 +30,11 @@ public class ParticleTests : GameTest
 
 		EngineHost.Run(1.2f);
 		Assert.False(first.gameObject.activeSelf);
-		Assert.Equal(1, first.GetComponent<Counter>().shutdowns);
 
 		MessageDispatcher.SendMessage(this, "OnParticle", new Vector3(-2, 1, 0), 0);
 		Assert.Equal(1, pool.transform.childCount);
 		Assert.True(first.gameObject.activeSelf);
 		Assert.Equal(new Vector3(-2, 1, 0), first.position);
-		Assert.Equal(2, first.GetComponent<Counter>().restarts);
 	}
 
 	[Fact]

@@ -136,14 +136,13 @@ public class ScreenTests : GameTest
 		Assert.True(gm.menuMainCircle.activeSelf);
 
 		Image dot = gm.menuMainCircle.GetComponent<Image>();
-		float[] alphas = new float[3];
-		for (int i = 0; i < alphas.Length; i++)
+		// At 25, 49 and 73 frames of 1/60 s the dot has faded 25/60 and 49/60 of the way to
+		// transparent, then come back 13/60 of the way.
+		foreach (float alpha in new[] { 0.583f, 0.183f, 0.217f })
 		{
 			EngineHost.Run(0.4f);
-			alphas[i] = dot.color.a;
-			Assert.Equal(1 - Mathf.PingPong(Time.time, 1), alphas[i], 3);
+			Assert.Equal(alpha, dot.color.a, 3);
 		}
-		Assert.Equal(3, alphas.Distinct().Count());
 
 		gm.OnShowMenu();
 		EngineHost.Step();

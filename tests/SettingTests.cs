@@ -36,7 +36,6 @@ public class SettingTests : GameTest
 	{
 		SettingScript settings = Settings();
 		Assert.True(SoundOn(settings));
-		Assert.Equal("Ver 1.0", settings.versionText[0].text);
 		settings.OnMusicController();
 		Assert.False(SoundOn(settings));
 

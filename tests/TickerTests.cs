@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using com.ootii.Messages;
 using TMPro;
 using UnityEngine;
@@ -41,7 +42,7 @@ public class TickerTests : GameTest
 
 	static string Text(double lemon, double news)
 	{
-		return "Lemonade Stand $" + lemon.ToString("N2") + " <sprite name=PriceUp> Newspaper Route $" + news.ToString("N2") + " <sprite name=PriceUp> ";
+		return "Lemonade Stand $" + lemon.ToString("N2", CultureInfo.InvariantCulture) + " <sprite name=PriceUp> Newspaper Route $" + news.ToString("N2", CultureInfo.InvariantCulture) + " <sprite name=PriceUp> ";
 	}
 
 	void AssertText(string text)

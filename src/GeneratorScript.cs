@@ -61,7 +61,6 @@ public class GeneratorScript : MonoBehaviour
 			timeLeft = tempTime;
 			ES2.Save(levelItem, saveName + "Level");
 			ES2.Save(true, saveName + "Status");
-			ES2.Save(hasManagerGen, saveName + "HasManager");
 			ES2.Save(upgradeAmount, saveName + "AmountUpgrade");
 			ES2.Save(percentIncrease, saveName + "percentIncrease");
 			ES2.Save(amount, saveName + "Amount");
@@ -141,7 +140,11 @@ public class GeneratorScript : MonoBehaviour
 		{
 			timeManager = GameObject.Find("TimeManager").GetComponent<TimeManager>();
 		}
-		double ads = timeManager.adMultiplierStatus ? 2 : 0;
+		double ads = 0;
+		if (timeManager.adMultiplierStatus)
+		{
+			ads = 2;
+		}
 		double totProfit = UnlockedprofitMultiplier + UpgradeprofitMultiplier + ads;
 		if (totProfit == 0)
 		{
@@ -315,7 +318,11 @@ public class GeneratorScript : MonoBehaviour
 	void OnReadSpinner()
 	{
 		string key = "SpinMultiplier" + SceneManager.GetActiveScene().name;
-		spinnerMultiplier = ES2.Exists(key) ? ES2.Load<double>(key) : 0;
+		spinnerMultiplier = 0;
+		if (ES2.Exists(key))
+		{
+			spinnerMultiplier = ES2.Load<double>(key);
+		}
 		OnUpdateEarnings();
 	}
 

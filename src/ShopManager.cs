@@ -301,7 +301,11 @@ public class ShopManager : MonoBehaviour
     /// </summary>
     void OnDealsTimeWarp(IMessage rMessage)
     {
-        int numOffers = rMessage.Type == "OnDealsTimeWarp" ? 24 * (int)rMessage.Data : (int)rMessage.Data;
+        int numOffers = (int)rMessage.Data;
+        if (rMessage.Type == "OnDealsTimeWarp")
+        {
+            numOffers = 24 * numOffers;
+        }
         timewarpEarned = 0;
         for (int i = 0; i < generatorsObj.Length; i++)
         {

@@ -23,15 +23,11 @@ public class TutorialManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Data is the step as an int; a step past the scene's list is ignored.
+	/// Data is the step as an int.
 	/// </summary>
 	void OnCloseTutorial(IMessage rMessage)
 	{
-		int step = (int)rMessage.Data;
-		if (step < tutorialStats.Length)
-		{
-			tutorialStats[step] = true;
-			ES2.Save(tutorialStats, "TutorialStats");
-		}
+		tutorialStats[(int)rMessage.Data] = true;
+		ES2.Save(tutorialStats, "TutorialStats");
 	}
 }

@@ -11,10 +11,11 @@ namespace UnityEngine
 	public static class EngineHost
 	{
 		/// <summary>
-		/// One frame of deltaTime seconds: Start, Update, invokes, coroutines, tweens, messages.
+		/// One frame of a 60th of a second: Start, Update, invokes, coroutines, tweens, messages.
 		/// </summary>
-		public static void Step(float deltaTime = 1f / 60f)
+		public static void Step()
 		{
+			float deltaTime = 1f / 60f;
 			MessageDispatcher.ApplyPendingListeners();
 			Engine.Frame(deltaTime);
 			DOTween.Update(deltaTime);
@@ -22,11 +23,11 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// As many frames of deltaTime as make up the given game time.
+		/// As many frames as make up the given game time.
 		/// </summary>
-		public static void Run(float seconds, float deltaTime = 1f / 60f)
+		public static void Run(float seconds)
 		{
-			for (int i = (int)Math.Round(seconds / deltaTime); i > 0; i--) Step(deltaTime);
+			for (int i = (int)Math.Round(seconds * 60f); i > 0; i--) Step();
 		}
 
 		public static void Pause(bool paused) => Engine.Broadcast("OnApplicationPause", paused);

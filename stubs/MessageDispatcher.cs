@@ -12,7 +12,6 @@ namespace com.ootii.Messages
 	public interface IMessage
 	{
 		string Type { get; }
-		object Sender { get; }
 		object Data { get; }
 	}
 
@@ -23,7 +22,6 @@ namespace com.ootii.Messages
 		sealed class Message : IMessage
 		{
 			public string Type { get; set; }
-			public object Sender { get; set; }
 			public object Data { get; set; }
 			internal float due;
 		}
@@ -44,7 +42,7 @@ namespace com.ootii.Messages
 
 		public static void SendMessage(object rSender, string rType, object rData, float rDelay)
 		{
-			Message message = new Message { Sender = rSender, Type = rType, Data = rData, due = Time.time + rDelay };
+			Message message = new Message { Type = rType, Data = rData, due = Time.time + rDelay };
 			if (rDelay > 0f) delayed.Add(message); else Deliver(message);
 		}
 

@@ -61,8 +61,9 @@ public class AdvisorScript : MonoBehaviour
                 else if (i == 4) tempString = "UpgradeChips";
 
                 adviseOkaybtn[i].SetActive(false);
-                // Listeners are added every time the object is enabled and never removed, so each
-                // further enable adds one more handler to the same button.
+                // The listeners of an earlier enable are cleared first, so each button keeps one
+                // handler however often the object is enabled.
+                adviseOkaybtn[i].transform.Find("HireBtn").GetComponent<Button>().onClick.RemoveAllListeners();
                 adviseOkaybtn[i].transform.Find("HireBtn")
                                                 .GetComponent<Button>().onClick.AddListener(() =>
                                                 {
@@ -72,6 +73,7 @@ public class AdvisorScript : MonoBehaviour
                                                 });
 
                 adviseOkaybtn_Port[i].SetActive(false);
+                adviseOkaybtn_Port[i].transform.Find("HireBtn").GetComponent<Button>().onClick.RemoveAllListeners();
                 adviseOkaybtn_Port[i].transform.Find("HireBtn")
                                                 .GetComponent<Button>().onClick.AddListener(() =>
                                                 {

@@ -140,8 +140,9 @@ public class BonusController : MonoBehaviour
             Debug.Log("Total Gen " + GameObject.Find("Generators/LandScape").transform.childCount);
             for (int a = 0; a < GameObject.Find("Generators/LandScape").transform.childCount; a++)
             {
-                // Tracks the child before the current one, so the amount ends as the upgrade cost
-                // of the last active generator in the leading active run.
+                // Tracks the child before the current one; with the current child active its own
+                // cost is taken, so the amount ends as the upgrade cost of the last active generator
+                // in the leading active run.
                 activeGen = a - 1;
 
                 if (!GameObject.Find("Generators/LandScape").transform.GetChild(a).transform.GetComponent<GeneratorScript>().isActiveGen)
@@ -154,10 +155,7 @@ public class BonusController : MonoBehaviour
                     break;
                 }
                 else {
-                    if (activeGen >= 0)
-                    {
-                        cashAmount = GameObject.Find("Generators/LandScape").transform.GetChild(activeGen).transform.GetComponent < GeneratorScript>().upgradeAmount;
-                    }
+                    cashAmount = GameObject.Find("Generators/LandScape").transform.GetChild(a).transform.GetComponent < GeneratorScript>().upgradeAmount;
                     
                 }
               

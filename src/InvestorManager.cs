@@ -197,15 +197,16 @@ public class InvestorManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Payload must be a boxed double. The amount is also added to the sacrifice total, which the
-	/// reset claim subtracts when computing the bonus.
+	/// Payload must be a boxed double. The claimed total becomes the owned total less the amount,
+	/// and the amount is also added to the sacrifice total, which the reset claim subtracts when
+	/// computing the bonus.
 	/// </summary>
 	void OnDicrementAngel (IMessage rMessage)
 	{
 		double data = (double)rMessage.Data;
 		TotalAngel = TotalAngel - data;
 		ES2.Save<double> (TotalAngel, "TotalAngel_" + MoneyManagerObj.worldName);
-		totalclaimAngle = TotalAngel - data;
+		totalclaimAngle = TotalAngel;
 		ES2.Save<double> (totalclaimAngle, "TotalAngelClaim_" + nameWorld);
 		TotalAngelSacrifice = data + TotalAngelSacrifice;
 		ES2.Save<double> (TotalAngelSacrifice, "TotalAngelSacrifice_" + MoneyManagerObj.worldName);
@@ -239,7 +240,7 @@ public class InvestorManager : MonoBehaviour
 		// notification, while a smaller one leaves the previous value.
 		if (System.Math.Floor(tempAngel) <= 0) {
 			numAngelInvestor = 0; 
-		} else if (System.Math.Floor(tempAngel) > System.Math.Floor(totalclaimAngle)) {
+		} else {
 			if (System.Math.Floor(tempAngel) > numAngelInvestor) {
 				numAngelInvestor = System.Math.Floor (tempAngel);
 				MessageDispatcher.SendMessage (this, "OnTriggerMenuNotifyOn", 2, 0);

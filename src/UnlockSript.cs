@@ -86,8 +86,10 @@ public class UnlockSript : MonoBehaviour
             {
                 nameblocksPorts[i].AddComponent<Button>();
             }
-            // Listeners are added on every enable and are never removed, so a block that is
-            // enabled again gets another handler for each click.
+            // The listeners of an earlier enable are cleared first, so a block that is enabled
+            // again keeps one handler for each click.
+            nameblocks[i].GetComponent<Button>().onClick.RemoveAllListeners();
+            nameblocksPorts[i].GetComponent<Button>().onClick.RemoveAllListeners();
             nameblocks[i].GetComponent<Button>().onClick.AddListener(() => UnlockBtns(temp));
             nameblocksPorts[i].GetComponent<Button>().onClick.AddListener(() => UnlockBtns(temp));
 

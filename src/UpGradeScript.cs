@@ -195,6 +195,9 @@ public class UpGradeScript : MonoBehaviour
                 // its own index. Without the copy, every button would call
                 // OnUpProfit(CashUpgradeObject.Length).
                 int tempInt = i;
+                // The handlers of an earlier enable are cleared first, so a click buys once.
+                CashUpgradeObject[i].transform.Find("BuyBtn").GetComponent<Button>().onClick.RemoveAllListeners();
+                CashUpgradeObjectPort[i].transform.Find("BuyBtn").GetComponent<Button>().onClick.RemoveAllListeners();
                 CashUpgradeObject[i].transform.Find("BuyBtn").GetComponent<Button>().onClick.AddListener(() => { OnUpProfit(tempInt); });
                 CashUpgradeObjectPort[i].transform.Find("BuyBtn").GetComponent<Button>().onClick.AddListener(() => { OnUpProfit(tempInt); });
             }
@@ -268,6 +271,8 @@ public class UpGradeScript : MonoBehaviour
         System.Array.Resize(ref ArrayTocheck, count);
 
         OnStarChecking = true; //start checking
+        // The check of an earlier refresh is stopped, so one check runs at a time.
+        StopAllCoroutines();
         StartCoroutine(OnCheckBuy());
         return;
     }
@@ -292,9 +297,10 @@ public class UpGradeScript : MonoBehaviour
             {
                 int numTest = ArrayTocheck[i];
 
-                // Slot 0 becomes the one-tap target only while no affordable target is held. An
-                // affordable target stays chosen until it becomes unaffordable or is bought.
-                if (i == 0 && !OnEzUpgradeTool)
+                // While no affordable target is held, slot 0, then the first affordable slot,
+                // becomes the one-tap target. An affordable target stays chosen until it becomes
+                // unaffordable or is bought.
+                if ((i == 0 || MoneyManagerObj.totalMoney >= upgradeCost[numTest]) && !OnEzUpgradeTool)
                 {
                     EzNumGetNumber = numTest;
                     EzSpriteGet = CashUpgradeObject[numTest].transform.Find("Icon").transform.Find("Icon").GetComponent<Image>().sprite;
@@ -440,21 +446,13 @@ public class UpGradeScript : MonoBehaviour
             numStartCount++;
 
 
-            // A single purchase refreshes the list at once. During a quick buy, the refresh waits
-            // until the last slot counted by OnCheckBuy is bought, so ArrayTocheck is not rebuilt
+            // A single purchase refreshes the list at once. During a quick buy,
+            // OnBuyNumberToUpgrade refreshes once after its loop, so ArrayTocheck is not rebuilt
             // mid-loop.
             if (!OnQuickUpgrade)
             {
                 MessageDispatcher.SendMessage(this, "PopButton", 1, 0); //calling pop noise
                 MessageDispatcher.SendMessage(this, "OnRestUpgradesCash", 0, 0);
-            }
-            else
-            {
-                if (ArrayTocheck[tempNumToQuickBuy - 1] == numbtn) // if quick buy is counting down
-                {
-                    OnQuickUpgrade = false;
-                    MessageDispatcher.SendMessage(this, "OnRestUpgradesCash", 0, 0);
-                }
             }
 
 
@@ -498,19 +496,22 @@ public class UpGradeScript : MonoBehaviour
 
 
     /// <summary>
-    /// Walks the first tempNumToQuickBuy shown slots. OnUpProfit checks the remaining cash again
-    /// for each one, so a slot that is no longer affordable only plays the error sound.
+    /// Walks the shown slots and buys each one that the remaining cash covers, then ends the quick
+    /// buy and refreshes the list once.
     /// </summary>
     public void OnBuyNumberToUpgrade()
     {
         OnQuickUpgrade = true;
         MessageDispatcher.SendMessage(this, "PopButton", 1, 0);  //call pop noise
 
-        for (int i = 0; i < tempNumToQuickBuy; i++)
+        for (int i = 0; i < ArrayTocheck.Length; i++)
         {
             int numTest = ArrayTocheck[i];
-            OnUpProfit(numTest); //start upgrading from here
+            if (MoneyManagerObj.totalMoney >= upgradeCost[numTest])
+                OnUpProfit(numTest); //start upgrading from here
         }
+        OnQuickUpgrade = false;
+        MessageDispatcher.SendMessage(this, "OnRestUpgradesCash", 0, 0);
 
     }
 

@@ -49,19 +49,22 @@ public class UpgradeCalutulator : MonoBehaviour
                 print("multiplier for x1 ");
                 upgradeAmount = upgradeAmount + (upgradeAmount * percentUpgrade);
                 tempMultiplier = 1;
+                moneyNeed = upgradeAmount;
             }
             else
             {
                 bool tempOk = true;
-                // Counts how many compounding steps the held money covers. Example: base 100,
-                // percent 0.1 gives a first step of 110, then 121, and so on until the money runs
-                // out.
+                // Counts how many compounding steps the held money covers together. Example: base
+                // 100, percent 0.1 gives a first step of 110, then 121, and so on until their sum
+                // passes the money.
                 double tempHolderUpgrade = upgradeAmountHolder + (upgradeAmountHolder * percentUpgrade);
                 double tempPercentage = 1;
+                moneyNeed = 0;
                 do
                 {
-                    if (temptotalMoney >= tempHolderUpgrade)
+                    if (temptotalMoney >= moneyNeed + tempHolderUpgrade)
                     {
+                        moneyNeed += tempHolderUpgrade;
                         tempPercentage = percentUpgrade;
                         double tempNewUpgrade = tempHolderUpgrade * tempPercentage;
                         print("New 1 " + tempNewUpgrade);
@@ -79,6 +82,7 @@ public class UpgradeCalutulator : MonoBehaviour
                 if (tempMultiplier == 0 && multiplier == 0)
                 {
                     upgradeAmount = upgradeAmount + (upgradeAmount * percentUpgrade);
+                    moneyNeed = upgradeAmount;
                 }
                 else
                 {
@@ -90,20 +94,20 @@ public class UpgradeCalutulator : MonoBehaviour
                     }
                     upgradeAmount = upgradeAmount + (upgradeAmount * percentUpgrade);
                     tempPercentage = 1;
-                    double tempSumTotal = 0;
-                    // Each pass compounds upgradeAmount by percentUpgrade, so the shown price is
-                    // the last step's price, not the sum.
+                    moneyNeed = upgradeAmount;
+                    // Each pass compounds upgradeAmount by percentUpgrade, so upgradeAmount ends as
+                    // the last step's price and moneyNeed as the sum of all steps.
                     for (int i = 1; i < tempMultiplier; i++)
                     {
                         tempPercentage = percentUpgrade;
                         double tempNew = upgradeAmount * tempPercentage;
                         upgradeAmount = upgradeAmount + tempNew;
-                        tempSumTotal += upgradeAmount;
+                        moneyNeed += upgradeAmount;
                     }
                 }
             }
 
-            if (temptotalMoney >= upgradeAmount)
+            if (temptotalMoney >= moneyNeed)
             {
                 print("can buy");
                 upBtn.interactable = true;
@@ -113,16 +117,19 @@ public class UpgradeCalutulator : MonoBehaviour
                 print("cant buy");
                 upBtn.interactable = false;
             }
-            upText.text = "$" + moneyHandler.GetStringForValue(upgradeAmount);
+            upText.text = "$" + moneyHandler.GetStringForValue(moneyNeed);
         }
     }
     /// <summary>
-    /// Takes the current cost from the held money, then scales the cost by percentUpgrade for the
-    /// next purchase.
+    /// Takes the price of the purchase from the held money, keeps the money and the last step's
+    /// price as the base of the next frames, then grows the cost by percentUpgrade for the next
+    /// purchase.
     /// </summary>
     public void OnReduce()
     {
-        temptotalMoney = temptotalMoney - upgradeAmount;
-        upgradeAmount = upgradeAmount * percentUpgrade;
+        temptotalMoney = temptotalMoney - moneyNeed;
+        temptotalMoneyHolder = temptotalMoney;
+        upgradeAmountHolder = upgradeAmount;
+        upgradeAmount = upgradeAmount + (upgradeAmount * percentUpgrade);
     }
 }

@@ -155,6 +155,20 @@ namespace UnityEngine
 
 		public void StopCoroutine(IEnumerator routine) => Engine.coroutines.RemoveAll(c => c.routine == routine);
 
+		/// <summary>
+		/// Starts the coroutine that the named method returns; StopCoroutine with the same name
+		/// stops it.
+		/// </summary>
+		public Coroutine StartCoroutine(string methodName)
+		{
+			IEnumerator routine = (IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null);
+			return Engine.StartCoroutine(this, routine, methodName);
+		}
+
+		public void StopCoroutine(string methodName) => Engine.coroutines.RemoveAll(c => c.owner == this && c.method == methodName);
+
+		public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
+
 		public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Pending { owner = this, method = methodName, due = Time.time + time });
 
 		public static void print(object message) => Debug.Log(message);
@@ -215,6 +229,7 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
+		internal string method;
 		internal float resumeTime;
 		internal long resumeFrame;
 	}
@@ -327,9 +342,9 @@ namespace UnityEngine
 			objects.Remove(go);
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method = null)
 		{
-			Coroutine c = new Coroutine { owner = owner, routine = routine };
+			Coroutine c = new Coroutine { owner = owner, routine = routine, method = method };
 			coroutines.Add(c);
 			Advance(c);
 			return c;

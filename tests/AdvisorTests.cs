@@ -164,6 +164,9 @@ public class AdvisorTests : GameTest
 		Assert.Equal(rows, advisor.adviseOkaybtn.Select(Row));
 		Assert.Equal(rows, advisor.adviseOkaybtn_Port.Select(Row));
 
+		// Enabled again, each row's button still applies its tip once.
+		advisor.gameObject.SetActive(false);
+		advisor.gameObject.SetActive(true);
 		advisor.adviseOkaybtn[3].transform.Find("HireBtn").GetComponent<Button>().onClick.Invoke();
 		Assert.True(scene.timeManager.adMultiplierStatus);
 		Assert.False(advisor.multiplierAdvise[0].activeSelf);

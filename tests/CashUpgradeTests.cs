@@ -107,7 +107,8 @@ public class CashUpgradeTests : GameTest
 	{
 		ES2.Save(true, "OnShowQuickBuyUpgrades_World1");
 		double[] status = null;
-		MessageDispatcher.AddListener("OnChangeStatusBuy", m => status = (double[])m.Data, true);
+		int checks = 0;
+		MessageDispatcher.AddListener("OnChangeStatusBuy", m => { status = (double[])m.Data; checks++; }, true);
 		UpGradeScript shop = Shop(new[] { "Lemon", "News", "Lemon" }, 10, 20, 1e6);
 		EngineHost.Run(0.85f);
 		Assert.Equal(new double[] { 1, 30 }, status);
@@ -117,10 +118,18 @@ public class CashUpgradeTests : GameTest
 		Assert.Equal(3, Multiplier("Lemon"));
 		Assert.Equal(3, Multiplier("News"));
 		Assert.True(shop.CashUpgradeObject[2].activeSelf);
+		checks = 0;
 		EngineHost.Run(0.85f);
 		Assert.Equal(new double[] { 0, 0 }, status);
+		// Each refresh replaces the check before it, so one check runs.
+		Assert.Equal(1, checks);
 		shop.OnBuyNumberToUpgrade();
 		Assert.Equal(1000 - 30, scene.money.totalMoney);
+
+		// A quick buy that bought nothing has ended: a single buy afterwards goes through.
+		MessageDispatcher.SendMessage(this, "OnIncrementMoney", 1e6, 0);
+		shop.OnUpProfit(2);
+		Assert.False(shop.CashUpgradeObject[2].activeSelf);
 	}
 
 	[Fact]
@@ -155,5 +164,10 @@ public class CashUpgradeTests : GameTest
 		Assert.Equal(0, ES2.Load<int>("TotalUpgrades_World1"));
 		Click(shop.CashUpgradeObject[0]);
 		Assert.Equal(1000 - 10 - 10, scene.money.totalMoney);
+
+		shop.gameObject.SetActive(false);
+		shop.gameObject.SetActive(true);
+		Click(shop.CashUpgradeObject[1]);
+		Assert.Equal(1000 - 10 - 10 - 20, scene.money.totalMoney);
 	}
 }

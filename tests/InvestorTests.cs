@@ -115,8 +115,10 @@ public class InvestorTests : GameTest
 		Assert.Equal("5%", investors.TotalAngelbonusPercent.text);
 		Assert.Equal(150, ES2.Load<double>("TotalAngelClaim_World1"));
 
-		// 450 earned less the 150 already claimed.
-		Earn(9e15);
+		// 225 earned less the 150 already claimed, then 450 less 150.
+		Earn(2.25e15);
+		Assert.Equal("75", investors.TotalAngelToClaimText.text);
+		Earn(6.75e15);
 		Assert.Equal("300", investors.TotalAngelToClaimText.text);
 		investors.OnClaimInvestors();
 		investors.OnClaimInvestorsConfirmation("yes");
@@ -135,6 +137,7 @@ public class InvestorTests : GameTest
 		Build(0);
 		investors.tempAngel();
 		MessageDispatcher.SendMessage(this, "OnDicrementAngel", 40d, 0);
+		Assert.Equal(60, ES2.Load<double>("TotalAngelClaim_World1"));
 		investors.TempResetAll();
 		Assert.Equal(0, investors.TotalAngel);
 		Assert.Equal(0, scene.generators[0].levelItem);

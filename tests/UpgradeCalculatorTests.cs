@@ -29,14 +29,20 @@ public class UpgradeCalculatorTests : GameTest
 	public void EachMultiplierShowsItsStepsPriceAndEnablesTheButtonOnlyWhenCovered()
 	{
 		UpgradeCalutulator calc = Calculator(300);
-		// 300 covers eleven steps one by one: the 11th costs 285.31, the 12th 313.84.
-		foreach ((int multiplier, string price, bool covered) in new[] { (1, "$110.00", true), (10, "$259.37", true), (100, "$1.378 Million", false), (0, "$285.31", true) })
+		// Several steps cost their sum; 300 covers two together: 110 + 121.
+		foreach ((int multiplier, string price, bool covered) in new[] { (1, "$110.00", true), (10, "$1,753.12", false), (100, "$15.158 Million", false), (0, "$231.00", true) })
 		{
 			calc.multiplier = multiplier;
 			EngineHost.Step();
 			Assert.Equal(price, calc.upText.text);
 			Assert.Equal(covered, calc.upBtn.interactable);
 		}
+
+		// A purchase takes its price from the money, and the next price goes on from its last step.
+		calc.OnReduce();
+		EngineHost.Step();
+		Assert.Equal("$133.10", calc.upText.text);
+		Assert.False(calc.upBtn.interactable);
 
 		// A price that rounds up to a thousand millions is written in billions.
 		calc = Calculator(0);

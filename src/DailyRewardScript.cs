@@ -41,9 +41,9 @@ public class DailyRewardScript : MonoBehaviour
         if(ES2.Exists("PlayDate"))
         {
             string playDate = ES2.Load<string>("PlayDate");
-            // The date is parsed with the current culture, matching how it was saved with
-            // Convert.ToString.
-            DateTime playeTime = Convert.ToDateTime(playDate);
+            // The date is parsed with the invariant culture, matching how it was saved with
+            // Convert.ToString, so a change of the device's language or region does not break it.
+            DateTime playeTime = Convert.ToDateTime(playDate, System.Globalization.CultureInfo.InvariantCulture);
             DateTime currentTime = System.DateTime.Now;
             numReward = ES2.Load<int>("numReward");
             for(int i = 0; i < coverReward.Length; i++)
@@ -107,7 +107,7 @@ public class DailyRewardScript : MonoBehaviour
             // First run stores index 0 and the current time, so the first reward appears a day
             // later.
             ES2.Save<int>(numReward, "numReward");
-            ES2.Save<string>(Convert.ToString(System.DateTime.Now), "PlayDate");
+            ES2.Save<string>(Convert.ToString(System.DateTime.Now, System.Globalization.CultureInfo.InvariantCulture), "PlayDate");
 
             for(int i = 0; i < coverReward.Length; i++)
             {
@@ -156,9 +156,8 @@ public class DailyRewardScript : MonoBehaviour
         }
         // Saving the claim time here starts the next day's countdown.
         ES2.Save<int>(numReward, "numReward");
-        // Convert the date to a string.
-        // If we only want to deal with the current culture.
-        string strDateFromDate = Convert.ToString(time);
+        // Convert the date to a string in the invariant culture.
+        string strDateFromDate = Convert.ToString(time, System.Globalization.CultureInfo.InvariantCulture);
         // Save it in our saved data file with the tag PlayDate.
         ES2.Save<string>(strDateFromDate, "PlayDate");
         dailyRewardbtn.SetActive(false);

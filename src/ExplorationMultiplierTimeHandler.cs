@@ -49,9 +49,13 @@ public class ExplorationMultiplierTimeHandler : MonoBehaviour
     void OnDisable()
     {
         MessageDispatcher.RemoveListener("OnStartMultiplierExploration", OnStartMultiplierExploration, true);
-        // Stamps the time on disable so the next OnCalculateTime measures the offline gap from
-        // here.
+        // Stamps the time, and a running countdown's remaining time, on disable so the next
+        // OnCalculateTime measures the offline gap from here.
         ES2.Save<string>(DateTime.Now.ToBinary().ToString(), "ExplorerMultiplierTimeLeftOffline");
+        if (OnStartTime)
+        {
+            ES2.Save<float>(timeShowup, "ExplorerMultiplierSetTime");
+        }
         
     }
 
@@ -90,7 +94,7 @@ public class ExplorationMultiplierTimeHandler : MonoBehaviour
             float deltatime = Time.deltaTime;
             timeShowup -= deltatime;
             // On expiry the saved time and multiplier are zeroed so a restart does not resume the
-            // boost.
+            // boost, and the indicators are hidden.
             if (timeShowup < 0)
             {
                 timeShowup = timeShowupTemp;
@@ -101,6 +105,10 @@ public class ExplorationMultiplierTimeHandler : MonoBehaviour
                 ES2.Save<double>(numExplorationMultiplier, "ExplorerMultiplier");
 
                 OnAddMultiplier();
+                for (int j = 0; j < btnMultiplier.Length; j++)
+                {
+                    btnMultiplier[j].transform.GetChild(0).gameObject.SetActive(false);
+                }
             }
 
             TimeSpan ts = TimeSpan.FromSeconds(timeShowup);
@@ -129,9 +137,8 @@ public class ExplorationMultiplierTimeHandler : MonoBehaviour
 
             DateTime oldDate = DateTime.FromBinary(temp);
             TimeSpan difference = currentDate.Subtract(oldDate);
-            // Convert.ToInt32 throws OverflowException for gaps above about 68 years, which the
-            // MinValue fallback reaches.
-            int tempdifference = Convert.ToInt32(difference.TotalSeconds);
+            // Whole seconds as a long, which holds the gap from the MinValue fallback too.
+            long tempdifference = Convert.ToInt64(difference.TotalSeconds);
             float timeOffline = ES2.Load<float>("ExplorerMultiplierSetTime");
 
             float currCal = 0;

@@ -85,6 +85,9 @@ public class ExplorationScript : MonoBehaviour {
 
 		for (int a = 0; a < explorationBoostWarning.Length; a++) 
 		{
+			// Each button's listeners of an earlier enable are cleared before its own is added, so
+			// a tap runs its handler once however often the component is enabled.
+			explorationBoostWarning[a].transform.Find("NoBoost/OkBtn").GetComponent<Button>().onClick.RemoveAllListeners();
 			explorationBoostWarning[a].transform.Find("NoBoost/OkBtn").GetComponent<Button>().onClick.AddListener(delegate{OnCloseBoostWarning();});
 			explorationBoostWarning [a].SetActive (false);
 
@@ -96,12 +99,17 @@ public class ExplorationScript : MonoBehaviour {
 		for (int a = 0; a < explorationPanel.Length; a++) 
 		{
 			explorationPanel [a].SetActive (false);
+			explorationPanel[a].transform.GetChild(2).transform.Find("StartBtn").GetComponent<Button>().onClick.RemoveAllListeners();
 			explorationPanel[a].transform.GetChild(2).transform.Find("StartBtn").GetComponent<Button>().onClick.AddListener(delegate{OnSelectExploration();});
+			explorationPanel[a].transform.GetChild(4).transform.Find("Expedition/Scroll/ItemContainer/RareItem/Body/Bottom/StartBtn").GetComponent<Button>().onClick.RemoveAllListeners();
 			explorationPanel[a].transform.GetChild(4).transform.Find("Expedition/Scroll/ItemContainer/RareItem/Body/Bottom/StartBtn").GetComponent<Button>().onClick.AddListener(delegate{OnStartRareExploration();});
+			explorationPanel[a].transform.GetChild(4).transform.Find("Expedition/Scroll/ItemContainer/CommonItem/Body/Bottom/StartBtn").GetComponent<Button>().onClick.RemoveAllListeners();
 			explorationPanel[a].transform.GetChild(4).transform.Find("Expedition/Scroll/ItemContainer/CommonItem/Body/Bottom/StartBtn").GetComponent<Button>().onClick.AddListener(delegate{OnStartCommonExploration();});
 
+			explorationPanel[a].transform.GetChild(3).transform.Find("Body/Bottom/StartBtn").GetComponent<Button>().onClick.RemoveAllListeners();
 			explorationPanel[a].transform.GetChild(3).transform.Find("Body/Bottom/StartBtn").GetComponent<Button>().onClick.AddListener(delegate{OnCollectExploration();});
 
+			explorationPanel[a].transform.Find("ExitBtn").GetComponent<Button>().onClick.RemoveAllListeners();
 			explorationPanel[a].transform.Find("ExitBtn").GetComponent<Button>().onClick.AddListener(delegate{OnCloseExplorationPopup();});
 		}
 
@@ -118,8 +126,14 @@ public class ExplorationScript : MonoBehaviour {
 		{
 		}
 
-		// Saving the timestamp on disable lets OnCalculateTime measure the time spent away.
+		// Saving the timestamp, with a running exploration's remaining times, on disable lets
+		// OnCalculateTime measure the time spent away.
 		ES2.Save<string> (System.DateTime.Now.ToBinary ().ToString (), "ExplorationTimeLeftOffline");
+		if(OnStartTime)
+		{
+			ES2.Save<float>(timeShowup,"ExplorationSetTime");
+			ES2.Save<float>(timeBoostTemp,"ExplorationSetTimeBoost");
+		}
 	}
 
 	void OnShowExplorationBtn(IMessage rMessage)
@@ -641,9 +655,8 @@ public class ExplorationScript : MonoBehaviour {
 			DateTime oldDate = DateTime.FromBinary (temp);
 			TimeSpan difference = currentDate.Subtract (oldDate);
 
-			// Convert.ToInt32 throws if the gap exceeds about 68 years of seconds, which the
-			// year-1 fallback above reaches.
-			int calcSendTime = Convert.ToInt32(difference.TotalSeconds);
+			// Whole seconds as a long, which holds the gap from the year-1 fallback above too.
+			long calcSendTime = Convert.ToInt64(difference.TotalSeconds);
 
 			float getExplorTime = ES2.Load<float> ("ExplorationSetTime");
 			float timeNow = 0;

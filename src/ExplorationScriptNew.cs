@@ -108,12 +108,16 @@ public class ExplorationScriptNew : MonoBehaviour
 
         for (int x = 0; x < explorationBoostWarning.Length; x++)
         {
+            // Each button's listeners of an earlier enable are cleared before its own is added,
+            // so a tap runs its handler once however often the component is enabled.
+            explorationBoostWarning[x].transform.Find("NoBoost/OkBtn").GetComponent<Button>().onClick.RemoveAllListeners();
             explorationBoostWarning[x].transform.Find("NoBoost/OkBtn").GetComponent<Button>().onClick.AddListener(delegate { OnCloseBoostWarning(); });
             explorationBoostWarning[x].SetActive(false);
         }
 
         for (int x = 0; x < RewardPpopup.Length; x++)
         {
+            RewardPpopup[x].transform.Find("bg").GetComponent<Button>().onClick.RemoveAllListeners();
             RewardPpopup[x].transform.Find("bg").GetComponent<Button>().onClick.AddListener(delegate { OnStartCollecRewards(string.Empty); });
             RewardPpopup[x].SetActive(false);
         }
@@ -121,11 +125,12 @@ public class ExplorationScriptNew : MonoBehaviour
             for (int x = 0; x < explorationPanel.Length; x++)
         {
             explorationPanel[x].SetActive(false);
+            explorationPanel[x].transform.GetChild(2).transform.Find("StartBtn").GetComponent<Button>().onClick.RemoveAllListeners();
             explorationPanel[x].transform.GetChild(2).transform.Find("StartBtn").GetComponent<Button>().onClick.AddListener(delegate { OnSelectExploration(); });
             GameObject BoostModePanel = explorationPanel[x].transform.GetChild(4).transform.Find("Expedition/Scroll/ItemContainer").gameObject;
             for (int y = 0; y < BoostModePanel.transform.childCount; y++)
             {
-               
+                BoostModePanel.transform.GetChild(y).Find("Body/Bottom/StartBtn").GetComponent<Button>().onClick.RemoveAllListeners();
                 if (y == 0)
                 {
                    BoostModePanel.transform.GetChild(y).Find("Body/Bottom/StartBtn").GetComponent<Button>().onClick.AddListener(delegate { OnStartRareExploration(); });
@@ -138,7 +143,9 @@ public class ExplorationScriptNew : MonoBehaviour
                     BoostModePanel.transform.GetChild(y).Find("Body/Bottom/StartBtn").GetComponent<Button>().onClick.AddListener(delegate { OnStartCommonExploration(nunCommon); });
                 }
             }
+            explorationPanel[x].transform.GetChild(3).transform.Find("Body/Bottom/StartBtn").GetComponent<Button>().onClick.RemoveAllListeners();
             explorationPanel[x].transform.GetChild(3).transform.Find("Body/Bottom/StartBtn").GetComponent<Button>().onClick.AddListener(delegate { OnCollectExploration(); });
+            explorationPanel[x].transform.Find("ExitBtn").GetComponent<Button>().onClick.RemoveAllListeners();
             explorationPanel[x].transform.Find("ExitBtn").GetComponent<Button>().onClick.AddListener(delegate { OnCloseExplorationPopup(); });
         }
         MessageDispatcher.AddListener("OnDoneWatchingBoost", OnDoneWatchingBoost, true);
@@ -152,9 +159,14 @@ public class ExplorationScriptNew : MonoBehaviour
         {
 
         }
-        // Disabling also stamps the time, so the offline span on the next enable starts from the
-        // moment this component stopped updating.
+        // Disabling also stamps the time, with a running mission's remaining times, so the
+        // offline span on the next enable starts from the moment this component stopped updating.
         ES2.Save(System.DateTime.Now.ToBinary().ToString(), "ExplorationTimeLeftOffline");
+        if (OnStartTime)
+        {
+            ES2.Save(timeShowup, "ExplorationSetTime");
+            ES2.Save(timeBoostTemp, "ExplorationSetTimeBoost");
+        }
     }
     private void OnShowExplorationBtn(IMessage rMessage)
     {
@@ -903,7 +915,7 @@ public class ExplorationScriptNew : MonoBehaviour
             }
             DateTime oldDate = DateTime.FromBinary(lastTimeSignOffline);
             TimeSpan difference = currentDate.Subtract(oldDate);
-            int secondTotal = Convert.ToInt32(difference.TotalSeconds);
+            long secondTotal = Convert.ToInt64(difference.TotalSeconds);
 
             float ExplorationTime = ES2.Load<float>("ExplorationSetTime");
             float result = 0;

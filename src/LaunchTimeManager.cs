@@ -137,22 +137,22 @@ public class LaunchTimeManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The allowance resets once at least a full day has passed since the saved time. The saved
-	/// time is only replaced when a reset happens, on first run, or on pause or quit.
+	/// The allowance resets on the first check of a later calendar day than the saved time. The
+	/// saved time is only replaced when a reset happens, on first run, or on pause or quit.
 	/// </summary>
 	private void dayCheck ()
 	{
 		
 		if (ES2.Exists ("Launchbutton")) {
 			string TempLast = ES2.Load<string> ("Launchbutton");
-			// The saved string is parsed using the current culture, because it was written with
-			// Convert.ToString and the same culture.
-			System.DateTime oldDate = System.Convert.ToDateTime (TempLast);
+			// The saved string is written and parsed with the invariant culture, so a change of the
+			// device's language or region does not break it.
+			System.DateTime oldDate = System.Convert.ToDateTime (TempLast, System.Globalization.CultureInfo.InvariantCulture);
 			System.DateTime newDate = System.DateTime.Now;
-			TimeSpan dateDifference = newDate.Subtract (oldDate);
+			TimeSpan dateDifference = newDate.Date.Subtract (oldDate.Date);
 			if(dateDifference.Days >= 1){
 
-			string currentDate = System.Convert.ToString (newDate);
+			string currentDate = System.Convert.ToString (newDate, System.Globalization.CultureInfo.InvariantCulture);
 			ES2.Save<string> (currentDate, "Launchbutton");
 			// The restored count is saved with the new day, so a relaunch the same day keeps it.
 			numLunchAds = 5;
@@ -160,7 +160,7 @@ public class LaunchTimeManager : MonoBehaviour
 			OnCheckingButton ();
 			}
 		} else {
-			ES2.Save<string> (System.Convert.ToString (System.DateTime.Now), "Launchbutton");
+			ES2.Save<string> (System.Convert.ToString (System.DateTime.Now, System.Globalization.CultureInfo.InvariantCulture), "Launchbutton");
 		}
 
 	}
@@ -192,7 +192,7 @@ public class LaunchTimeManager : MonoBehaviour
 
 	void OnApplicationQuit ()
 	{
-		ES2.Save<string> (System.Convert.ToString (System.DateTime.Now), "Launchbutton");
+		ES2.Save<string> (System.Convert.ToString (System.DateTime.Now, System.Globalization.CultureInfo.InvariantCulture), "Launchbutton");
 	}
 
 	void OnApplicationPause (bool pauseStatus)
@@ -200,9 +200,9 @@ public class LaunchTimeManager : MonoBehaviour
 		
 		
 		// The time is stamped when the game is paused, and the day is re-checked when it resumes,
-		// so a resume after more than a day restores the allowance.
+		// so a resume on a later day restores the allowance.
 		if (pauseStatus) { 
-			ES2.Save<string> (System.Convert.ToString (System.DateTime.Now), "Launchbutton");
+			ES2.Save<string> (System.Convert.ToString (System.DateTime.Now, System.Globalization.CultureInfo.InvariantCulture), "Launchbutton");
 		} else if (!pauseStatus) {
 			dayCheck ();
 		}

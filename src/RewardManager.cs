@@ -40,6 +40,9 @@ public class RewardManager : MonoBehaviour {
 		rewardbtn.SetActive (false);
 		rewardbtnPort.SetActive (false);
 		StartCoroutine (OnloadRewardTime ());
+	}
+
+	void OnEnable(){
 		com.ootii.Messages.MessageDispatcher.AddListener("OnShowReward", OnShowReward, true);
 	}
 
@@ -83,6 +86,10 @@ public class RewardManager : MonoBehaviour {
 					temptime = 0;
 					timeStart = false;
 					hasReward = true;
+					shoprewardLand.SetActive (true);
+					shoprewardPort.SetActive (true);
+					shoprewardLandDis.SetActive (false);
+					shoprewardPortDis.SetActive (false);
 					// The reward button stays hidden while a daily reward is pending, so the two
 					// buttons are not shown together.
 					if (GameObject.Find ("DailyRewardManager")) {
@@ -124,11 +131,16 @@ public class RewardManager : MonoBehaviour {
 		if (timeStart) {
 			temptime -= Time.deltaTime;
 			// Saving 0 lets the next load find the reward ready even if the app closes before it
-			// is claimed.
+			// is claimed; the reward and the shop's buttons are ready at once, as on a load.
 			if (temptime < 0) {
 				timeStart = false;
 				ES2.Save (0f, "rewardtimeleft");
 				temptime = rewardTime;
+				hasReward = true;
+				shoprewardLand.SetActive (true);
+				shoprewardPort.SetActive (true);
+				shoprewardLandDis.SetActive (false);
+				shoprewardPortDis.SetActive (false);
 				if(GameObject.Find ("DailyRewardManager")){
 					if (!GameObject.Find ("DailyRewardManager").GetComponent<DailyRewardScript>().hasDailyReward) {
 						rewardbtn.SetActive (true);

@@ -11,10 +11,13 @@ public class ShakingScript : MonoBehaviour {
 	private float tempTime;
 	private bool StartAnim;
 
-	void OnEnable () {
+	void Awake () {
 		// tempTime keeps the configured length so timerFloat can be reset after it counts down to
 		// zero.
 		tempTime = timerFloat;
+	}
+
+	void OnEnable () {
 		StartAnim = true;
 		// A zero duration snaps the rotation to -10 degrees at once, as the starting pose of the
 		// shake.

@@ -211,7 +211,7 @@ public class ShopManager : MonoBehaviour
             buyname = "add_adMultiplier";
             onConfimationPopup.SetActive(true);
             onConfimationPopupLand.SetActive(true);
-            // multiplier_Num defaults to 2 but may have been set by a shop offer before this runs.
+            // multiplier_Num is 2 unless a shop offer set it just before this runs.
             numberEarnText.text = "Are you ready to spend " + goldtoSpent.ToString() + " Chips and to add x" + multiplier_Num + " to all profit?";
             numberEarnTextLand.text = "Are you ready to spend " + goldtoSpent.ToString() + " Chips and to add x" + multiplier_Num + " to all profit?";
         }
@@ -278,6 +278,8 @@ public class ShopManager : MonoBehaviour
                 MessageDispatcher.SendMessage(this, "OnDicrementGold", goldtoSpent, 0);
             }
         }
+        // An offer's multiplier holds for its own popup only; the shop's own purchase adds x2.
+        multiplier_Num = 2;
     }
 
     void OnAddPermanentMultiplierShop(IMessage rMessage)

@@ -355,14 +355,14 @@ public class SpinHandler : MonoBehaviour
 				TempSpinnerSprite =  rewardIcons[1];
 				TempString = giveRewards[NumGive].ToString() + " Chips";
 				MessageDispatcher.SendMessage(this,"OnIncrementGold",giveRewards[NumGive], 0f);
-				MessageDispatcher.SendMessage(this,"OnGA_Report","Spinner:10 Chips",0);
+				MessageDispatcher.SendMessage(this,"OnGA_Report","Spinner:" + giveRewards[NumGive] + " Chips",0);
 			}
 			else if(Rewards[NumGive] == "TimeWarp")
 			{
 				TempSpinnerSprite =  rewardIcons[2];
 				TempString = giveRewards[NumGive].ToString() + " Hours Time-Warp";
 				MessageDispatcher.SendMessage(this,"OnDealsTimeWarpInHour",(int) giveRewards[NumGive],0);
-				MessageDispatcher.SendMessage(this,"OnGA_Report","Spinner:2 Hours Time-Warp",0);
+				MessageDispatcher.SendMessage(this,"OnGA_Report","Spinner:" + giveRewards[NumGive] + " Hours Time-Warp",0);
 			}
 
 			for(int i = 0; i < SpinWheelPanel.Length;i++)

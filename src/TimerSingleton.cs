@@ -86,6 +86,12 @@ public class TimerSingleton : MonoBehaviour
 			MessageDispatcher.SendMessage(this,"OnShowTvTutorial",0,600f);
 		}
 	}
+
+	// A removed copy, or a disabled instance, stops listening; OnEnable listens again.
+	void OnDisable()
+	{
+		MessageDispatcher.RemoveListener("OnStartChangeScene", OnStartChangeScene, true);
+	}
 	
 	
 	void OnStartChangeScene(IMessage rMessage)
@@ -150,8 +156,8 @@ public class TimerSingleton : MonoBehaviour
 			float total=ES2.Load<float>("btnName_"+genName+"?tag=progressTime");
 			float timeLeft=ES2.Load<float>("btnName_"+genName+"?tag=time_GenLeft");
 			
-			// When the absence outlasts the remaining time, the stored timeLeft is returned as it
-			// is; otherwise the elapsed time is subtracted from it.
+			// When the absence outlasts the remaining time, what is left of the cycle running now is
+			// returned; otherwise the elapsed time is subtracted from it.
 			if(timeLeft< ts.TotalSeconds){
 				float residuo1=(float)ts.TotalSeconds/total;
 				float residuo2= (float)ts.TotalSeconds % total;
@@ -178,7 +184,7 @@ public class TimerSingleton : MonoBehaviour
 				
 				double  ganancia = amount * level * totProfit * angelProfit;
 				numOfflineErn += ganancia * residuo1;
-				tempTiempo = timeLeft;
+				tempTiempo = total - residuo2;
 			}else {
 				tempTiempo=timeLeft-(float)ts.TotalSeconds;
 			}

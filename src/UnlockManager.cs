@@ -227,7 +227,7 @@ public class UnlockManager : MonoBehaviour
 
             // Keeps the gold popup open until the close button is pressed.
             popupFlag = true;
-            StopCoroutine(OnCloseRewardScreenDelay());
+            StopCoroutine("OnCloseRewardScreenDelay");
         }
         else if(rewardText[2] == "DoubleSpeed" || rewardText[2] == "ProfitDouble")
         {
@@ -238,8 +238,8 @@ public class UnlockManager : MonoBehaviour
             objGoldPopup.transform.Find("CongratsBigBg").transform.GetChild(4).gameObject.GetComponent<TextMeshProUGUI>().text = rewardText[1];
             objGoldPopupPort.transform.Find("CongratsBigBg").transform.GetChild(4).gameObject.GetComponent<TextMeshProUGUI>().text = rewardText[1];
 
-            StopCoroutine(OnCloseRewardScreenDelay());
-            StartCoroutine(OnCloseRewardScreenDelay());
+            StopCoroutine("OnCloseRewardScreenDelay");
+            StartCoroutine("OnCloseRewardScreenDelay");
         }
        
     }
@@ -250,7 +250,7 @@ public class UnlockManager : MonoBehaviour
         string levelname = (string)rMessage.Data;
 
         textGallerySub.text = "Level " + levelname;
-        textGallerySubPort.text = levelname;
+        textGallerySubPort.text = "Level " + levelname;
     }
 
     /// <summary>
@@ -274,6 +274,8 @@ public class UnlockManager : MonoBehaviour
 
         startFade = false;
         timeFade = 0f;
+        // A fade still pending from an earlier popup must not cut this one's visible second.
+        StopCoroutine("OnDisablePopup");
 
         objPopup.SetActive(true);
         objPopupPort.SetActive(true);
@@ -310,8 +312,8 @@ public class UnlockManager : MonoBehaviour
 
     void OnStartFading()
     {
-        StopCoroutine(OnDisablePopup());
-        StartCoroutine(OnDisablePopup());
+        StopCoroutine("OnDisablePopup");
+        StartCoroutine("OnDisablePopup");
     }
 
     /// <summary>

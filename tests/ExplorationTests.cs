@@ -99,6 +99,7 @@ public class ExplorationTests : GameTest
 		EngineHost.Run(60f);
 		Assert.Equal(50, scene.generators[0].earningsPerCycle);
 		Assert.Equal(0, ES2.Load<double>("ExplorerMultiplier"));
+		Assert.False(label.activeSelf);
 	}
 
 	[Fact]
@@ -123,7 +124,7 @@ public class ExplorationTests : GameTest
 	}
 
 	[Fact]
-	public void AResumeAfterAPauseSubtractsThePause()
+	public void AResumeAfterAPauseOrADisableSubtractsTheTimeAway()
 	{
 		Economy();
 		StartMultiplier(600, 2);
@@ -132,6 +133,13 @@ public class ExplorationTests : GameTest
 		EngineHost.Pause(false);
 		EngineHost.Step();
 		Assert.Equal("00:08:19", Text(label, "Timer").text);
+
+		GameObject timer = GameObject.Find("ExplorationMultiplier");
+		timer.SetActive(false);
+		Away("ExplorerMultiplierTimeLeftOffline", 100);
+		timer.SetActive(true);
+		EngineHost.Step();
+		Assert.Equal("00:06:39", Text(label, "Timer").text);
 	}
 
 	// J12
@@ -212,6 +220,14 @@ public class ExplorationTests : GameTest
 		EngineHost.Run(0.4f);
 		Assert.Equal(100, scene.generators[0].earningsPerCycle);
 		Assert.True(panel.transform.Find("Start").gameObject.activeSelf);
+
+		// Enabled again while a new mission runs: it goes on, and a boost cuts it once.
+		Tap(Cards, "Common1/Body/Bottom/StartBtn");
+		missions.gameObject.SetActive(false);
+		missions.gameObject.SetActive(true);
+		Boost();
+		EngineHost.Step();
+		Assert.Equal("01:29:59", Text(panel, "Active/Header/BgTime/Text01").text);
 	}
 
 	[Fact]
@@ -321,6 +337,14 @@ public class ExplorationTests : GameTest
 		Assert.Equal("Collect", Text(panel, "Active/Body/Bottom/StartBtn").text);
 		Boost();
 		Assert.Equal(9, scene.money.TotalGold);
+
+		// A mission saved with no time stamp counts as ended.
+		Tap(Cards, "Common1/Body/Bottom/StartBtn");
+		Relaunch();
+		ES2.Delete("ExplorationTimeLeftOffline");
+		Economy();
+		Missions();
+		Assert.Equal("Collect", Text(panel, "Active/Body/Bottom/StartBtn").text);
 	}
 
 	// J13

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -12,6 +13,7 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
 	readonly string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
 	protected GameTest()
 	{
@@ -21,6 +23,7 @@ public abstract class GameTest : IDisposable
 
 	public void Dispose()
 	{
+		CultureInfo.CurrentCulture = culture;
 		EngineHost.Reset();
 		if (Directory.Exists(folder))
 		{

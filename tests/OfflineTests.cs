@@ -77,7 +77,11 @@ public class OfflineTests : GameTest
 	{
 		MainScene scene = MainScene.Build(0, Lemon);
 		EngineHost.Step();
+		scene.timer.gameObject.SetActive(false);
+		scene.timer.gameObject.SetActive(true);
 		MessageDispatcher.SendMessage(this, "OnStartChangeScene", "Resort", 0);
+		// Enabled twice, the timer still changes scene once.
+		Assert.False(ES2.Exists("sysString_Resort"));
 		DateTime stamp = DateTime.FromBinary(Convert.ToInt64(ES2.Load<string>("sysString_")));
 		Assert.InRange((DateTime.Now - stamp).TotalSeconds, 0, 2);
 		Assert.Equal("Resort", scene.timer.ActiveScene);
@@ -128,11 +132,12 @@ public class OfflineTests : GameTest
 		Assert.Equal(2, timer.getTimeManager("News"), 0.1);
 		Assert.Equal(0, timer.numOfflineErn);
 
-		Away("sysString_", 90);
+		Away("sysString_", 91);
 		Assert.Equal(0, timer.getTimeLeft("News"));
-		Assert.Equal(3, timer.getTimeManager("News"));
-		// 30 cycles of 3 s at the earnings the business itself makes with the ad multiplier on.
+		// The cycle running now started 1 s ago.
+		Assert.Equal(2, timer.getTimeManager("News"), 0.1);
+		// 30 1/3 cycles of 3 s at the earnings the business itself makes with the ad multiplier on.
 		Assert.Equal(240, scene.generators[0].earningsPerCycle);
-		Assert.Equal(240 * 30, timer.numOfflineErn, 5.0);
+		Assert.Equal(240 * 91 / 3.0, timer.numOfflineErn, 5.0);
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using com.ootii.Messages;
 using TMPro;
@@ -45,7 +46,7 @@ public class RewardTests : GameTest
 	/// <summary>
 	/// A day stamp saved as the game saves it, the given hours ago.
 	/// </summary>
-	static void Back(string key, double hours) => ES2.Save(Convert.ToString(DateTime.Now.AddHours(-hours)), key);
+	static void Back(string key, double hours) => ES2.Save(Convert.ToString(DateTime.Now.AddHours(-hours), CultureInfo.InvariantCulture), key);
 
 	/// <summary>
 	/// The quit or pause stamps moved back, as the clock would have moved on while away.
@@ -247,15 +248,22 @@ public class RewardTests : GameTest
 			Buy(scene, i, 25);
 		}
 		Func<int> rolls = Count("PopButton", 5);
-		Bonus(scene, 0.5f);
+		BonusController bonus = Bonus(scene, 0.5f);
 		EngineHost.Run(30f);
 		// A roll is a wait of 0.5 or 1.2 s, a countdown and the coins' run of 0.5 s each.
 		Assert.InRange(rolls(), 13, 20);
+
+		// With every business active the last one, B4 at 500, sets the payout.
+		double money = scene.money.totalMoney;
+		bonus.OnBonusCoins(bonus.BottomBunos[0]);
+		EngineHost.Run(0.4f);
+		Assert.Equal(money + 250, scene.money.totalMoney);
 	}
 
 	[Fact]
 	public void TheDailyChipsComeADayAfterTheLastClaimAndArePaidBySlot()
 	{
+		CultureInfo.CurrentCulture = new CultureInfo("en-US");
 		MainScene scene = Economy(1);
 		(DailyRewardScript daily, _) = Rewards();
 		Assert.False(daily.dailyRewardbtn.activeSelf);
@@ -273,6 +281,12 @@ public class RewardTests : GameTest
 			Assert.False(daily.dailyRewardbtnPort.activeSelf);
 		}
 		Assert.Equal(1 + 2, scene.money.TotalGold);
+
+		// The claim reads the same after the device's language changed.
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		Relaunch();
+		Economy(1);
+		Assert.False(Rewards().Item1.dailyRewardbtn.activeSelf);
 	}
 
 	[Fact]
@@ -368,6 +382,15 @@ public class RewardTests : GameTest
 		MessageDispatcher.SendMessage(this, "OnCheckCount", 0, 0);
 		Assert.True(launch.launchbtnMain[0].activeSelf);
 		Assert.Equal(5, ES2.Load<int>("LaunchTimeAds"));
+
+		// A pause late yesterday, less than a day ago, still brings today's ads on the resume.
+		ES2.Save(0, "LaunchTimeAds");
+		Relaunch();
+		launch = Launch();
+		EngineHost.Pause(true);
+		Back("Launchbutton", DateTime.Now.TimeOfDay.TotalHours + 0.01);
+		EngineHost.Pause(false);
+		Assert.True(launch.launchbtnMain[0].activeSelf);
 	}
 
 	[Fact]
@@ -398,6 +421,7 @@ public class RewardTests : GameTest
 		Assert.False(free.rewardbtn.activeSelf);
 		EngineHost.Run(0.2f);
 		Assert.True(free.rewardbtn.activeSelf);
+		Assert.True(free.hasReward && free.shoprewardPort.activeSelf);
 	}
 
 	[Fact]

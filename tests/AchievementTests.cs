@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// J26: achievements. Lemon's milestones at levels 2 (speed), 3 (its profit x3) and 15 (News's
+/// Achievements. Lemon's milestones at levels 2 (speed), 3 (its profit x3) and 15 (News's
 /// profit x2), granted as the levels are bought; the count "n/N" over them and two chips ones; the
 /// popups and their fade; the gallery.
 /// </summary>

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// J8: the advisor's five tips (milestone upgrade, unlock, hire, offline boost, chips upgrade) in
+/// The advisor's five tips (milestone upgrade, unlock, hire, offline boost, chips upgrade) in
 /// single-tip and multi-tip mode, and applying them to the game.
 /// </summary>
 public class AdvisorTests : GameTest

@@ -5,8 +5,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J4 the buy multiplier x1, x10, x100 and MAX, and the rules of J6 and J7 that EconomyTests
-/// leaves: MAX buys what the money covers, and a manager is charged once however it is hired.
+/// The buy multiplier x1, x10, x100 and MAX, and the rules of buying levels and hiring that
+/// EconomyTests leaves: MAX buys what the money covers, and a manager is charged once however it
+/// is hired.
 /// </summary>
 public class BuyMultiplierTests : GameTest
 {

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// J27: cash upgrades. The list of unbought ones, their colours, a buy, the quick buy, the one-tap
+/// Cash upgrades. The list of unbought ones, their colours, a buy, the quick buy, the one-tap
 /// buy and the reset, over ten businesses (the shop matches an upgrade's name against all ten).
 /// </summary>
 public class CashUpgradeTests : GameTest

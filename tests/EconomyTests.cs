@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J6 buying business levels, J7 hiring a manager and earning.
+/// Buying business levels, hiring a manager and earning.
 /// </summary>
 public class EconomyTests : GameTest
 {

@@ -6,8 +6,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// J11 the exploration multiplier timer, J12 the exploration missions (ExplorationScriptNew) and
-/// J13 the older missions (ExplorationScript).
+/// The exploration multiplier timer, the exploration missions (ExplorationScriptNew) and the
+/// older missions (ExplorationScript).
 /// </summary>
 public class ExplorationTests : GameTest
 {
@@ -78,7 +78,7 @@ public class ExplorationTests : GameTest
 	static void StartMultiplier(double seconds, double multiplier) =>
 		MessageDispatcher.SendMessage(null, "OnStartMultiplierExploration", new[] { seconds, multiplier }, 0);
 
-	// J11
+	// The exploration multiplier timer
 
 	[Fact]
 	public void AStartedMultiplierShowsItsCountdownAndMultipliesEarningsUntilItEnds()
@@ -142,7 +142,7 @@ public class ExplorationTests : GameTest
 		Assert.Equal("00:06:39", Text(label, "Timer").text);
 	}
 
-	// J12
+	// The exploration missions
 
 	static bool RareDay => DateTime.Now.DayOfWeek == DayOfWeek.Wednesday || DateTime.Now.DayOfWeek == DayOfWeek.Sunday;
 
@@ -347,7 +347,7 @@ public class ExplorationTests : GameTest
 		Assert.Equal("Collect", Text(panel, "Active/Body/Bottom/StartBtn").text);
 	}
 
-	// J13
+	// The older missions
 
 	ExplorationScript Older()
 	{

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J15: programmers (prestige) claimable from lifetime earnings, claimed with a reset or with
+/// Programmers (prestige) claimable from lifetime earnings, claimed with a reset or with
 /// chips, their bonus, the test buttons and the full reset.
 /// </summary>
 public class InvestorTests : GameTest

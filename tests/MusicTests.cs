@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J17: music on/off, saved per scene, with the icons following.
+/// Music on/off, saved per scene, with the icons following.
 /// </summary>
 public class MusicTests : GameTest
 {

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// J5 the offline earnings: the relaunch popup, collected once or, after the ad, twice; and J25 the
+/// The offline earnings: the relaunch popup, collected once or, after the ad, twice; and the
 /// TimerSingleton: seconds away, time left of a cycle and the scene change.
 /// </summary>
 public class OfflineTests : GameTest

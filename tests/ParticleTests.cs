@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J14: pooled effects put at a position and reused once stopped.
+/// Pooled effects put at a position and reused once stopped.
 /// </summary>
 public class ParticleTests : GameTest
 {

@@ -9,8 +9,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Rewards and timed offers: J9 bonus coins, J10 daily chips, J16 launch-time ads, J18 the timed
-/// free reward, J23 the prize wheel with its tutorial, J24 the starter pack.
+/// Rewards and timed offers: bonus coins, daily chips, launch-time ads, the timed free reward, the
+/// prize wheel with its tutorial, the starter pack.
 /// </summary>
 public class RewardTests : GameTest
 {

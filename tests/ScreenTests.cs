@@ -6,8 +6,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// J1 the layout following the device, J2 GameManager's screens, tabs, menu and popups, and J3
-/// the menu notification dots.
+/// The layout following the device, GameManager's screens, tabs, menu and popups, and the menu
+/// notification dots.
 /// </summary>
 public class ScreenTests : GameTest
 {

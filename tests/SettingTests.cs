@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J20: the settings panel's sound switch, the button sounds, the links and the credits.
+/// The settings panel's sound switch, the button sounds, the links and the credits.
 /// </summary>
 public class SettingTests : GameTest
 {

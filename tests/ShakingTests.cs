@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J21: the icon that shakes for its time, rests upright for 20 s, and shakes again.
+/// The icon that shakes for its time, rests upright for 20 s, and shakes again.
 /// </summary>
 public class ShakingTests : GameTest
 {

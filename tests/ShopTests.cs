@@ -5,9 +5,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J22 the shop: chips spent on time warps, ad boost and multipliers after confirming, the deals'
-/// time warps, the per-minute label and the store's prices; J29 the chips upgrades that the
-/// advisor applies.
+/// The shop: chips spent on time warps, ad boost and multipliers after confirming, the deals' time
+/// warps, the per-minute label and the store's prices; the chips upgrades that the advisor applies.
 /// </summary>
 public class ShopTests : GameTest
 {
@@ -135,7 +134,7 @@ public class ShopTests : GameTest
 	}
 
 	/// <summary>
-	/// J29: profit x2 for 5 chips and a day's time warp for 10.
+	/// The chips upgrades: profit x2 for 5 chips and a day's time warp for 10.
 	/// </summary>
 	GoldUpGradeScript ChipsUpgrades()
 	{

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J19 the earnings ticker: every business's earnings in two scrolling copies, in both layouts.
+/// The earnings ticker: every business's earnings in two scrolling copies, in both layouts.
 /// </summary>
 public class TickerTests : GameTest
 {

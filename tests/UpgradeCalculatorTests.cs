@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// J28 the upgrade price calculator: the price of x1, x10, x100 and MAX steps, and its button
+/// The upgrade price calculator: the price of x1, x10, x100 and MAX steps, and its button
 /// enabled only when the money covers it.
 /// </summary>
 public class UpgradeCalculatorTests : GameTest

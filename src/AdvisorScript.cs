@@ -849,7 +849,7 @@ public class AdvisorScript : MonoBehaviour
     /// </summary>
     private double compound_amount(double principle, double rate_percent, int level_)
     {
-        double compound_amount_ = principle * Mathf.Pow((1 + (float)rate_percent), (float)level_);
+        double compound_amount_ = principle * Mathf.Pow((1 + (float)rate_percent), level_);
 
         return compound_amount_;
     }

@@ -186,7 +186,7 @@ public class BonusController : MonoBehaviour
         tmproPrefab.GetComponent<TextMeshPro>().text = "$" + numCoinGive;
         MessageDispatcher.SendMessage(this, "OnIncrementMoney", numCoinGive, 0f);       
         GameObjectUtil.Instantiate(coinPrefab, btnObj.transform.position);
-        GameObject objFX = (GameObject)Instantiate(tmproPrefab);      
+        GameObject objFX = Instantiate(tmproPrefab);      
         objFX.transform.position = btnObj.transform.position;
     }
    

@@ -31,7 +31,7 @@ public class GameObjectUtil
 		}
 		else
 		{
-			gameObject = GameObject.Instantiate(prefab) as GameObject;
+			gameObject = GameObject.Instantiate(prefab);
 			gameObject.transform.position = pos;
 		}
 		

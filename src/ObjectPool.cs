@@ -21,7 +21,7 @@ public class ObjectPool : MonoBehaviour
 	
 	RecycleGameObject CreateInstance(Vector3 pos)
 	{
-		RecycleGameObject recycle = GameObject.Instantiate(prefab) as RecycleGameObject;
+		RecycleGameObject recycle = GameObject.Instantiate(prefab);
 		recycle.transform.position = pos;
 		// Instances are parented under the pool so they live with it in the hierarchy.
 		recycle.transform.parent = this.transform;

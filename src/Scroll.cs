@@ -60,7 +60,7 @@ public class Scroll : MonoBehaviour
                 double tEarn = generators[i].earningsPerCycle;
                 // Each item is the display name, the formatted earnings per cycle and a price-up
                 // sprite tag.
-                tempString = tempString + nameDisplayString[i] + " $" + getMoneyUnit.GetStringForValue(tEarn).ToString() + " <sprite name=PriceUp> ";
+                tempString = tempString + nameDisplayString[i] + " $" + getMoneyUnit.GetStringForValue(tEarn) + " <sprite name=PriceUp> ";
             }
 
             // All four copies get the same text so their widths match and the copies line up.
@@ -96,7 +96,7 @@ public class Scroll : MonoBehaviour
             for (int i = 0; i < generators.Length; i++)
             {
                 double tEarn = generators[i].earningsPerCycle;
-                TempString = TempString + nameDisplayString[i] + " $" + getMoneyUnit.GetStringForValue(tEarn).ToString() + " <sprite name=PriceUp> ";
+                TempString = TempString + nameDisplayString[i] + " $" + getMoneyUnit.GetStringForValue(tEarn) + " <sprite name=PriceUp> ";
             }
 
             tinkerText1.GetComponent<TMPro.TextMeshProUGUI>().text = TempString;

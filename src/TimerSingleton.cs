@@ -42,7 +42,7 @@ public class TimerSingleton : MonoBehaviour
 		// per save file.
 		if(!ES2.Exists("SendDeviceInfo")){
 			MessageDispatcher.SendMessage (this,"OnGA_Report","Devices:"+SystemInfo.deviceName,0);
-			ES2.Save(SystemInfo.deviceName.ToString(),"SendDeviceInfo");
+			ES2.Save(SystemInfo.deviceName,"SendDeviceInfo");
 		}
 		
 		// limit the frame rate.

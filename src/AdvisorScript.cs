@@ -161,7 +161,6 @@ public class AdvisorScript : MonoBehaviour
                         endLevel = genUnlocks_Levels[i].numLevels[level];
                     }
                     cost_ = cost_total(Level, upgradeAmount, percentIncrease, endLevel);
-                    int levelUpgrade = endLevel - Level;
                     // Level > 0 excludes generators not yet bought. Those are handled by
                     // cost_To_UnlockGenerator instead.
                     if ((MoneyManager.totalMoney - cost_ >= 0) && (Level > 0) && hasLevelAvailable)
@@ -212,7 +211,7 @@ public class AdvisorScript : MonoBehaviour
                     adviseOkaybtn[0].SetActive(true);
                     adviseOkaybtn[0].transform.Find("Black")
                                                 .transform.Find("Text01")
-                                                .GetComponent<TextMeshProUGUI>().text = "Upgrade " + nameGenString[index_cost] + " to Level " + genUnlocks_Levels[index_cost].numLevels[level]; ;
+                                                .GetComponent<TextMeshProUGUI>().text = "Upgrade " + nameGenString[index_cost] + " to Level " + genUnlocks_Levels[index_cost].numLevels[level];
                     adviseOkaybtn[0].transform.Find("Black")
                                                 .transform.Find("Text02")
                                                 .GetComponent<TextMeshProUGUI>().text = "$" + MoneyManager.GetStringForValue(cost_);
@@ -226,7 +225,7 @@ public class AdvisorScript : MonoBehaviour
                     adviseOkaybtn_Port[0].SetActive(true);
                     adviseOkaybtn_Port[0].transform.Find("Black")
                                                 .transform.Find("Text01")
-                                                .GetComponent<TextMeshProUGUI>().text = "Upgrade " + nameGenString[index_cost] + " to Level " + genUnlocks_Levels[index_cost].numLevels[level]; ;
+                                                .GetComponent<TextMeshProUGUI>().text = "Upgrade " + nameGenString[index_cost] + " to Level " + genUnlocks_Levels[index_cost].numLevels[level];
                     adviseOkaybtn_Port[0].transform.Find("Black")
                                                 .transform.Find("Text02")
                                                 .GetComponent<TextMeshProUGUI>().text = "$" + MoneyManager.GetStringForValue(cost_);
@@ -366,7 +365,6 @@ public class AdvisorScript : MonoBehaviour
 
         double cost_ = 0;
         double lowest_cost = 0;
-        int index = 0;
         int index_cost = 0;
         bool hasTip = false;
 
@@ -375,7 +373,6 @@ public class AdvisorScript : MonoBehaviour
         ManagerBtnScript Managers = GameObject.Find("Managers/HireManager").GetComponent<ManagerBtnScript>();
         for (int i = 0; i < nameGen.Length; i++)
         {
-            int level = 0;
             if (ES2.Exists("btnName_" + nameGen[i]))
             {
                 int Level = ES2.Load<int>("btnName_" + nameGen[i] + "?tag=Level");
@@ -849,9 +846,7 @@ public class AdvisorScript : MonoBehaviour
     /// </summary>
     private double compound_amount(double principle, double rate_percent, int level_)
     {
-        double compound_amount_ = principle * Mathf.Pow((1 + (float)rate_percent), level_);
-
-        return compound_amount_;
+        return principle * Mathf.Pow((1 + (float)rate_percent), level_);
     }
     /// <summary>
     /// Sums the cost of every single level from currenLevel up to level_togo - 1. For example,

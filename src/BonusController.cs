@@ -82,8 +82,7 @@ public class BonusController : MonoBehaviour
     {
         if (startTime) {
 
-            float deltatime = Time.deltaTime;
-            usedTime -= deltatime;
+            usedTime -= Time.deltaTime;
             if (usedTime < 0f) {
                 usedTime = 0f;
                 startTime = false;

@@ -91,8 +91,7 @@ public class ExplorationMultiplierTimeHandler : MonoBehaviour
     {
         if (OnStartTime)
         {
-            float deltatime = Time.deltaTime;
-            timeShowup -= deltatime;
+            timeShowup -= Time.deltaTime;
             // On expiry the saved time and multiplier are zeroed so a restart does not resume the
             // boost, and the indicators are hidden.
             if (timeShowup < 0)
@@ -137,15 +136,11 @@ public class ExplorationMultiplierTimeHandler : MonoBehaviour
 
             DateTime oldDate = DateTime.FromBinary(temp);
             TimeSpan difference = currentDate.Subtract(oldDate);
-            // Whole seconds as a long, which holds the gap from the MinValue fallback too.
-            long tempdifference = Convert.ToInt64(difference.TotalSeconds);
             float timeOffline = ES2.Load<float>("ExplorerMultiplierSetTime");
 
-            float currCal = 0;
             // Example: 600 s left and 200 s offline leaves 400 s; 700 s offline ends the boost.
             if (timeOffline < difference.TotalSeconds)
             {
-                currCal = 0;
                 timeShowup = timeShowupTemp;
                 OnStartTime = false;
                 ES2.Save<float>(0, "ExplorerMultiplierSetTime");
@@ -156,8 +151,7 @@ public class ExplorationMultiplierTimeHandler : MonoBehaviour
             }
             else
             {
-                currCal = timeOffline - (float)difference.TotalSeconds;
-                timeShowup = currCal;
+                timeShowup = timeOffline - (float)difference.TotalSeconds;
                 OnStartTime = true;
                 OnAddMultiplier();
             }

@@ -48,9 +48,6 @@ public class ExplorationScript : MonoBehaviour {
 	/// </summary>
 	void OnEnable()
 	{
-		DateTime theDate = DateTime.Now;
-		string dateString = theDate.ToString("d");
-
 		DayOfWeek dayWeek = DateTime.Now.DayOfWeek;
 		dayToday = dayWeek.ToString();
 
@@ -145,7 +142,6 @@ public class ExplorationScript : MonoBehaviour {
 
 		Debug.Log ("Day Today "+dayToday);
 
-		bool canShow = false;
 		// On Wednesday and Sunday nothing is hidden, because OnSetupExploration already showed the
 		// Rare item.
 		if(dayToday == "Wednesday" || dayToday == "Sunday")
@@ -492,8 +488,6 @@ public class ExplorationScript : MonoBehaviour {
 	/// </summary>
 	void OnTimeWarp(int numDaysExploration)
 	{
-		int numExploration = numDaysExploration;
-
 		//Hitung Earning Per Cycle/Tempo untuk jadi Per Jam
 		double earningPerHour = 0;
 		for(int i = 0; i < generatorsObj.Length; i++)
@@ -508,7 +502,7 @@ public class ExplorationScript : MonoBehaviour {
 				double earningPerMinutes = (getEarningCycle / getEarningTemp) * 60;
 				double earningPerSecond = earningPerMinutes * 60;
 
-				earningPerHour += earningPerSecond * (24*numExploration);
+				earningPerHour += earningPerSecond * (24*numDaysExploration);
 			}
 		}
 
@@ -516,7 +510,7 @@ public class ExplorationScript : MonoBehaviour {
 
 
 		MoneyManager moneyMgr = GameObject.Find("Managers/MoneyManager").GetComponent<MoneyManager>();
-		string earningText = "You Just got ("+moneyMgr.GEtNumberNoDecimal(earningPerHour)+") From "+numExploration+" Days Time-Warp";
+		string earningText = "You Just got ("+moneyMgr.GEtNumberNoDecimal(earningPerHour)+") From "+numDaysExploration+" Days Time-Warp";
 
 		for (int a = 0; a < explorationBoostWarning.Length; a++) 
 		{
@@ -655,15 +649,10 @@ public class ExplorationScript : MonoBehaviour {
 			DateTime oldDate = DateTime.FromBinary (temp);
 			TimeSpan difference = currentDate.Subtract (oldDate);
 
-			// Whole seconds as a long, which holds the gap from the year-1 fallback above too.
-			long calcSendTime = Convert.ToInt64(difference.TotalSeconds);
-
 			float getExplorTime = ES2.Load<float> ("ExplorationSetTime");
-			float timeNow = 0;
 			// Finishing here does not set OnCompleteExploration; only the label switches to
 			// "Collect" through OnEndExploration.
 			if (getExplorTime < difference.TotalSeconds) {
-				timeNow = 0;
 				timeShowup = timeShowupTemp;
 				OnStartTime = false;
 				ES2.Save<float>(0,"ExplorationSetTime");
@@ -672,8 +661,7 @@ public class ExplorationScript : MonoBehaviour {
 			} else {
 				OnCompleteExploration = false;
 
-				timeNow = getExplorTime - (float)difference.TotalSeconds;
-				timeShowup = timeNow;
+				timeShowup = getExplorTime - (float)difference.TotalSeconds;
 				OnStartTime = true;
 			}
 			// The boost cooldown is caught up by the same elapsed time. A cooldown shorter than

@@ -51,8 +51,6 @@ public class ExplorationScriptNew : MonoBehaviour
     private string TempRewardMission = string.Empty;
     private void OnEnable()
     {
-        DateTime dt = DateTime.Now;
-        string dateString = dt.ToString("d");
         dayToday = System.DateTime.Now.DayOfWeek.ToString();
         activeTextExplocation = new TextMeshProUGUI[explorationPanel.Length];
         OnSetupExploration(true);
@@ -176,7 +174,6 @@ public class ExplorationScriptNew : MonoBehaviour
         }
         MessageDispatcher.SendMessage(this, "ExplorationTutorial", 0, 0f);
         Debug.Log("Day Today " + dayToday);
-        bool onIFchange = false;
         // The rare mission card is offered only on Wednesday and Sunday, judged by the day when
         // the component was enabled.
         if (dayToday != "Wednesday" && dayToday != "Sunday")
@@ -310,7 +307,6 @@ public class ExplorationScriptNew : MonoBehaviour
 
             //Boost Mode Panel
             GameObject InnerBody = explorationPanel[x].transform.GetChild(3).transform.Find("Body").gameObject;
-            string[] RewardString = new string[0];
             GameObject BoostModePanel = explorationPanel[x].transform.GetChild(4).transform.Find("Expedition/Scroll/ItemContainer").gameObject;
             // The loop body ends with break, so it runs once and only copies the header color and
             // title from card 0 for Rare or card 1 for any common mission.
@@ -342,7 +338,7 @@ public class ExplorationScriptNew : MonoBehaviour
                 }
                 else
                 {
-                    InnerBody.transform.GetChild(z).Find("Icon").gameObject.gameObject.SetActive(false);
+                    InnerBody.transform.GetChild(z).Find("Icon").gameObject.SetActive(false);
                     InnerBody.transform.GetChild(z).Find("Text").GetComponent<TextMeshProUGUI>().text = "?";
                     InnerBody.transform.GetChild(z).Find("AmountReward").GetComponent<TextMeshProUGUI>().text = string.Empty;
                 }
@@ -393,7 +389,6 @@ public class ExplorationScriptNew : MonoBehaviour
             string timeString2 = string.Empty;
             explorationPanel[x].transform.GetChild(3).transform.Find("Body/Bottom/BoostTime").GetComponentInChildren<TextMeshProUGUI>().text = timeString2;
             explorationPanel[x].transform.GetChild(3).transform.Find("Header/BgTime/Text01").GetComponent<TextMeshProUGUI>().text = ((int)time2.TotalHours).ToString("d2") + ":" + time2.Minutes.ToString("d2") + ":" + time2.Seconds.ToString("d2");
-            GameObject InnerBody = explorationPanel[x].transform.GetChild(3).transform.Find("Body").gameObject;
             RewardString = new string[3];
             double[] RewardArray = new double[3];
             if (stringActiveExploration == "Rare")
@@ -494,7 +489,7 @@ public class ExplorationScriptNew : MonoBehaviour
         {
             if (OnSetupUI)
             {
-                float time = Time.deltaTime * 1;
+                float time = Time.deltaTime;
                 timeShowup = timeShowup - time;
                 TimeSpan ts = TimeSpan.FromSeconds(timeShowup);
                 // The remaining time below zero ends the mission; the saved remaining time is
@@ -716,16 +711,14 @@ public class ExplorationScriptNew : MonoBehaviour
 
     private void OnTimeWarp(int numDaysExploration)
     {
-        int timeTowarp = numDaysExploration;
-        double TimeTowarpReward = CalculateDaysRewardTime(timeTowarp);
+        double TimeTowarpReward = CalculateDaysRewardTime(numDaysExploration);
         MessageDispatcher.SendMessage(this, "OnIncrementMoney", TimeTowarpReward, 0);
         MoneyManager mMg = GameObject.Find("Managers/MoneyManager").GetComponent<MoneyManager>();
-        string messageString = "You Just got (" + mMg.GEtNumberNoDecimal(TimeTowarpReward) + ") From " + timeTowarp + " Days Time-Warp";
+        string messageString = "You Just got (" + mMg.GEtNumberNoDecimal(TimeTowarpReward) + ") From " + numDaysExploration + " Days Time-Warp";
         OnSetPopupTimeWarp(messageString);
     }
     private double CalculateDaysRewardTime(int numDaysExploration)
     {
-        int timeTowarp = numDaysExploration;
         double TimeTowarp = 0.0;
         for (int i = 0; i < generatorsObj.Length; i++)
         {
@@ -741,24 +734,22 @@ public class ExplorationScriptNew : MonoBehaviour
                 // day warp yields 36000 * 48 = 1,728,000.
                 double earningsMinPerCycle = (EarningPerCycle / EarningPerCycleTime) * 60;
                 double earningHourPerCycle = earningsMinPerCycle * 60;
-                TimeTowarp = TimeTowarp +(earningHourPerCycle * (24 * timeTowarp));
+                TimeTowarp = TimeTowarp +(earningHourPerCycle * (24 * numDaysExploration));
             }
 
         }
         return TimeTowarp;
     }
-    private void OnTimeWarpHours(int numDaysExploration)
+    private void OnTimeWarpHours(int numHoursExploration)
     {
-        int timeTowarp = numDaysExploration;
-        double TimeTowarpReward = CalculateHoursRewardTime(timeTowarp);
+        double TimeTowarpReward = CalculateHoursRewardTime(numHoursExploration);
         MessageDispatcher.SendMessage(this, "OnIncrementMoney", TimeTowarpReward, 0);
         MoneyManager mMg = GameObject.Find("Managers/MoneyManager").GetComponent<MoneyManager>();
-        string messageString = "You Just got (" + mMg.GEtNumberNoDecimal(TimeTowarpReward) + ") From " + timeTowarp + " Hours Time-Warp";
+        string messageString = "You Just got (" + mMg.GEtNumberNoDecimal(TimeTowarpReward) + ") From " + numHoursExploration + " Hours Time-Warp";
         OnSetPopupTimeWarp(messageString);
     }
-    private double CalculateHoursRewardTime(int numDaysExploration)
+    private double CalculateHoursRewardTime(int numHoursExploration)
     {
-        int timeTowarp = numDaysExploration;
         double TimeTowarp = 0.0;
         for (int i = 0; i < generatorsObj.Length; i++)
         {
@@ -771,7 +762,7 @@ public class ExplorationScriptNew : MonoBehaviour
                 double earningHourPerCycle = earningsMinPerCycle * 60;
                 // Same hourly rate as the day version, multiplied by hours instead of 24 times
                 // days: 36000 per hour for 3 hours gives 108000.
-                TimeTowarp = TimeTowarp + (earningHourPerCycle * timeTowarp);
+                TimeTowarp = TimeTowarp + (earningHourPerCycle * numHoursExploration);
             }
 
         }
@@ -915,16 +906,13 @@ public class ExplorationScriptNew : MonoBehaviour
             }
             DateTime oldDate = DateTime.FromBinary(lastTimeSignOffline);
             TimeSpan difference = currentDate.Subtract(oldDate);
-            long secondTotal = Convert.ToInt64(difference.TotalSeconds);
 
             float ExplorationTime = ES2.Load<float>("ExplorationSetTime");
-            float result = 0;
             // Both sides are seconds: the remaining mission time saved on pause or quit is
             // compared with the wall-clock time spent away. For example, 1800 seconds left and
             // 2400 seconds away ends the mission; 600 seconds away leaves 1200 seconds.
             if (ExplorationTime < difference.TotalSeconds)
             {
-                result = 0;
                 timeShowup = timeShowupTemp;
                 OnStartTime = false;
                 ES2.Save(0f, "ExplorationSetTime");
@@ -934,8 +922,7 @@ public class ExplorationScriptNew : MonoBehaviour
             else
             {
                 OnCompleteExploration = false;
-                result = ExplorationTime - (float)difference.TotalSeconds;
-                timeShowup = result;
+                timeShowup = ExplorationTime - (float)difference.TotalSeconds;
                 OnStartTime = true;
             }
 

@@ -482,9 +482,6 @@ public class GameManager : MonoBehaviour
 		popupDoubleErningPort.SetActive (true);
 		popupDoubleErningPort.transform.Find ("OfflineEarningSmallBg").transform.Find ("MoneyEarn").GetComponent<TextMeshProUGUI> ().text = "$" + MoneyManagerObj.GetStringForValue (OfflineNum * 2);
 
-		popupDoubleErningPort.SetActive (true);
-		popupDoubleErningPort.transform.Find ("OfflineEarningSmallBg").transform.Find ("MoneyEarn").GetComponent<TextMeshProUGUI> ().text = "$" + MoneyManagerObj.GetStringForValue (OfflineNum * 2);
-
 
 	}
 
@@ -610,8 +607,6 @@ public class GameManager : MonoBehaviour
 	public void OnShowScreen (int numScreen)
 	{
 		
-		double _totalM = MoneyManagerObj.lifeTimeEarnings;
-
 		menuPopup.SetActive (false);
 
 		for (int i = 1; i < GameScreens.Length; i++) {
@@ -735,8 +730,7 @@ public class GameManager : MonoBehaviour
 		if (_statusU) {
 
 			double _NumC = ES2.Load<double> ("btnName_" + nameString + "?tag=profit_x3");
-			double _TotalMoney = MoneyManagerObj.totalMoney;
-			if (_TotalMoney >= _NumC) {
+			if (MoneyManagerObj.totalMoney >= _NumC) {
 				// Both the money change and the purchase go out as messages. The balance is
 				// checked here, not by the receiver.
 				MessageDispatcher.SendMessage (this, "OnDicrementMoney", _NumC, 0);

@@ -277,7 +277,6 @@ public class InvestorManager : MonoBehaviour
 	{
 		if (name == "yes") {
 			bool claimWithChips = noresetClaim;
-			double dataTempGold = 0;
 			MessageDispatcher.SendMessage (this, "PopButton", 1, 0);
 			// The reset count increments from the stored value, not the field.
 			TotalReset = ES2.Load<int> ("TotalReset" + nameWorld) + 1;

@@ -26,8 +26,7 @@ public class ShakingScript : MonoBehaviour {
 
 	void Update () {
 		if(StartAnim){
-			float t = Time.deltaTime;
-			timerFloat -= t;
+			timerFloat -= Time.deltaTime;
 			if (timerFloat < 0) {
 				StartAnim = false;
 				timerFloat = tempTime;

@@ -95,8 +95,6 @@ public class ShopManager : MonoBehaviour
 
     void OnUpdateCurreny()
     {
-        int numIapCurrency = GameObject.Find("GameTimer").GetComponent<IAP_Script>().StringtempCurrency.Length;
-       
         // iapBtnsPort must be at least as long as iapBtns, and the price list must cover every
         // index used.
         for (int i = 0; i < iapBtns.Length; i++)

@@ -243,7 +243,6 @@ public class SpinHandler : MonoBehaviour
 			
 			System.DateTime oldDate = System.DateTime.FromBinary(temp);
 			System.TimeSpan difference = currentDate.Subtract(oldDate);
-			int diff = System.Convert.ToInt32(difference.TotalSeconds);
 			
 			float timeOldSave = ES2.Load<float>("SpinMultiplierTime" + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 			float resultOldTime = 0;
@@ -387,8 +386,7 @@ public class SpinHandler : MonoBehaviour
 	{
 		if(startSpinner)
 		{
-			float deltaTime = Time.deltaTime;
-			timeEventHolder -= deltaTime;
+			timeEventHolder -= Time.deltaTime;
 			if(timeEventHolder < 0)
 			{
 				startSpinner = false;

@@ -168,8 +168,7 @@ public class StartPackScript : MonoBehaviour
 	{
 		if(startEventTime)
 		{
-			float deltaTime = Time.deltaTime;
-			timeEventHolder -= deltaTime;
+			timeEventHolder -= Time.deltaTime;
 			if(timeEventHolder < 0)
 			{
 				startEventTime = false;
@@ -215,7 +214,6 @@ public class StartPackScript : MonoBehaviour
 			
 			System.DateTime oldDate = System.DateTime.FromBinary(temp);
 			System.TimeSpan difference = currentDate.Subtract(oldDate);
-			int diff = System.Convert.ToInt32(difference.TotalSeconds);
 			
 			float TempTime = ES2.Load<float>("DoneStarterPackTime_1" + mainMoney.worldName);
 			float resultTIme = 0;

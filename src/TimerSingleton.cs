@@ -128,7 +128,6 @@ public class TimerSingleton : MonoBehaviour
 			TimeSpan ts=currentDate.Subtract(date);
 			float total=ES2.Load<float>("btnName_"+genName+"?tag=progressTime");
 			float timeLeft=ES2.Load<float>("btnName_"+genName+"?tag=time_GenLeft");
-			float tempo=total-timeLeft;
 			// If the absence outlasts the remaining time, the result is zero. For example, 30 s
 			// left and 50 s away gives 0, while 10 s away gives 20.
 			if(timeLeft< ts.TotalSeconds){
@@ -152,7 +151,6 @@ public class TimerSingleton : MonoBehaviour
 			DateTime date = DateTime.FromBinary(timeDateBinary);
 			
 			TimeSpan ts=currentDate.Subtract(date);
-			int timeDifference = Convert.ToInt32(ts.TotalSeconds);
 			float total=ES2.Load<float>("btnName_"+genName+"?tag=progressTime");
 			float timeLeft=ES2.Load<float>("btnName_"+genName+"?tag=time_GenLeft");
 			

@@ -363,9 +363,8 @@ public class UnlockManager : MonoBehaviour
 
             if (startFade)
             {
-                float delt = Time.deltaTime;
                 // timeFade grows at half speed. At 60 fps that is about 0.0083 per frame.
-                timeFade += 0.5f * delt;
+                timeFade += 0.5f * Time.deltaTime;
 
                 // Lerp clamps at 1, so alpha reaches 0 after 2 s and the popup is hidden after 4
                 // s.

@@ -291,7 +291,6 @@ public class UnlockSript : MonoBehaviour
             }
         }
 
-         int tempMainLevel= ES2.Load<int>("btnName_" +nameString + "?tag=Unlocked");
         // Once every milestone is reached, numLevelUnlocked would point past numLevels, so the
         // preview of the next reward is skipped.
         if(!OnDoneUnlock)

@@ -58,15 +58,13 @@ public class UpgradeCalutulator : MonoBehaviour
                 // 100, percent 0.1 gives a first step of 110, then 121, and so on until their sum
                 // passes the money.
                 double tempHolderUpgrade = upgradeAmountHolder + (upgradeAmountHolder * percentUpgrade);
-                double tempPercentage = 1;
                 moneyNeed = 0;
                 do
                 {
                     if (temptotalMoney >= moneyNeed + tempHolderUpgrade)
                     {
                         moneyNeed += tempHolderUpgrade;
-                        tempPercentage = percentUpgrade;
-                        double tempNewUpgrade = tempHolderUpgrade * tempPercentage;
+                        double tempNewUpgrade = tempHolderUpgrade * percentUpgrade;
                         print("New 1 " + tempNewUpgrade);
                         tempHolderUpgrade += tempNewUpgrade;
                         print("New 2 " + tempHolderUpgrade);
@@ -93,15 +91,12 @@ public class UpgradeCalutulator : MonoBehaviour
                         tempMultiplier = multiplier;
                     }
                     upgradeAmount = upgradeAmount + (upgradeAmount * percentUpgrade);
-                    tempPercentage = 1;
                     moneyNeed = upgradeAmount;
                     // Each pass compounds upgradeAmount by percentUpgrade, so upgradeAmount ends as
                     // the last step's price and moneyNeed as the sum of all steps.
                     for (int i = 1; i < tempMultiplier; i++)
                     {
-                        tempPercentage = percentUpgrade;
-                        double tempNew = upgradeAmount * tempPercentage;
-                        upgradeAmount = upgradeAmount + tempNew;
+                        upgradeAmount = upgradeAmount + (upgradeAmount * percentUpgrade);
                         moneyNeed += upgradeAmount;
                     }
                 }

@@ -13,7 +13,7 @@ public class LaunchTimeManager : MonoBehaviour
 	public GameObject[] launchbtnMain;
 
 
-	private float timeToReduce=10800f; //10800
+	private float timeToReduce=10800f;
 	private int numLunchAds = 5;
 
 	void OnEnable ()
@@ -62,8 +62,8 @@ public class LaunchTimeManager : MonoBehaviour
 		}
 		ES2.Save<int> (numLunchAds, "LaunchTimeAds");
 
-		// Each ad cuts a fixed 10800 seconds, the same value as timeToReduce.
-		MessageDispatcher.SendMessage (this, "OnReduceTimeLaunch", 10800f, 0);
+		// Each ad cuts a fixed timeToReduce seconds.
+		MessageDispatcher.SendMessage (this, "OnReduceTimeLaunch", timeToReduce, 0);
 		OnCheckingButton ();
 	}
 

@@ -135,17 +135,17 @@ public class AdvisorScript : MonoBehaviour
         bool hasTip = false;
         for (int i=0; i<nameGen.Length; i++)
         {
-            int level = 0;
+            int milestone = 0;
            
                 if (ES2.Exists("btnName_" + nameGen[i]))
                 {
                     completedGens++;
-                    // Level is the bought level. The lowercase level read from the Unlocked tag is
-                    // the index into numLevels of the next milestone.
+                    // Level is the bought level. milestone, read from the Unlocked tag, is the
+                    // index into numLevels of the next milestone.
                     int Level = ES2.Load<int>("btnName_" + nameGen[i] + "?tag=Level");
                     double upgradeAmount = ES2.Load<double>("btnName_" + nameGen[i] + "?tag=AmountUpgrade");
                     double percentIncrease = ES2.Load<double>("btnName_" + nameGen[i] + "?tag=percentIncrease");
-                    level = ES2.Load<int>("btnName_" + nameGen[i] + "?tag=Unlocked");
+                    milestone = ES2.Load<int>("btnName_" + nameGen[i] + "?tag=Unlocked");
                     int endLevel = 0;
                     bool hasLevelAvailable = false;
                     // When every milestone is already done there is no target level. endLevel
@@ -158,7 +158,7 @@ public class AdvisorScript : MonoBehaviour
                     else
                     {
                         hasLevelAvailable = true;
-                        endLevel = genUnlocks_Levels[i].numLevels[level];
+                        endLevel = genUnlocks_Levels[i].numLevels[milestone];
                     }
                     cost_ = cost_total(Level, upgradeAmount, percentIncrease, endLevel);
                     // Level > 0 excludes generators not yet bought. Those are handled by
@@ -198,20 +198,20 @@ public class AdvisorScript : MonoBehaviour
             {
                 cost_ = lowest_cost;
                 genStringToUpgrade = nameGen[index_cost];
-                // The milestone index is reloaded for the chosen generator, because level
+                // The milestone index is reloaded for the chosen generator, because milestone
                 // currently holds the value of the last loop pass.
-                level = ES2.Load<int>("btnName_" + nameGen[index_cost] + "?tag=Unlocked");
+                milestone = ES2.Load<int>("btnName_" + nameGen[index_cost] + "?tag=Unlocked");
                 // The message is that of the same next milestone as the level shown.
-                string message = genUnlocks_Levels[index_cost].unlockMessage[level];
+                string message = genUnlocks_Levels[index_cost].unlockMessage[milestone];
 
-                textMessage[0].text = "Upgrade your " + nameGenString[index_cost] + " to Level " + genUnlocks_Levels[index_cost].numLevels[level] + " and you get " + message;
-                textMessage[1].text = "Upgrade your " + nameGenString[index_cost] + " to Level " + genUnlocks_Levels[index_cost].numLevels[level] + " and you get " + message;
+                textMessage[0].text = "Upgrade your " + nameGenString[index_cost] + " to Level " + genUnlocks_Levels[index_cost].numLevels[milestone] + " and you get " + message;
+                textMessage[1].text = "Upgrade your " + nameGenString[index_cost] + " to Level " + genUnlocks_Levels[index_cost].numLevels[milestone] + " and you get " + message;
                 typeUpgrade = "Upgrade";
                 if (ActiveMultiplerAdvise) {
                     adviseOkaybtn[0].SetActive(true);
                     adviseOkaybtn[0].transform.Find("Black")
                                                 .transform.Find("Text01")
-                                                .GetComponent<TextMeshProUGUI>().text = "Upgrade " + nameGenString[index_cost] + " to Level " + genUnlocks_Levels[index_cost].numLevels[level];
+                                                .GetComponent<TextMeshProUGUI>().text = "Upgrade " + nameGenString[index_cost] + " to Level " + genUnlocks_Levels[index_cost].numLevels[milestone];
                     adviseOkaybtn[0].transform.Find("Black")
                                                 .transform.Find("Text02")
                                                 .GetComponent<TextMeshProUGUI>().text = "$" + MoneyManager.GetStringForValue(cost_);
@@ -225,7 +225,7 @@ public class AdvisorScript : MonoBehaviour
                     adviseOkaybtn_Port[0].SetActive(true);
                     adviseOkaybtn_Port[0].transform.Find("Black")
                                                 .transform.Find("Text01")
-                                                .GetComponent<TextMeshProUGUI>().text = "Upgrade " + nameGenString[index_cost] + " to Level " + genUnlocks_Levels[index_cost].numLevels[level];
+                                                .GetComponent<TextMeshProUGUI>().text = "Upgrade " + nameGenString[index_cost] + " to Level " + genUnlocks_Levels[index_cost].numLevels[milestone];
                     adviseOkaybtn_Port[0].transform.Find("Black")
                                                 .transform.Find("Text02")
                                                 .GetComponent<TextMeshProUGUI>().text = "$" + MoneyManager.GetStringForValue(cost_);

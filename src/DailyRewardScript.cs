@@ -43,7 +43,7 @@ public class DailyRewardScript : MonoBehaviour
             string playDate = ES2.Load<string>("PlayDate");
             // The date is parsed with the invariant culture, matching how it was saved with
             // Convert.ToString, so a change of the device's language or region does not break it.
-            DateTime playeTime = Convert.ToDateTime(playDate, System.Globalization.CultureInfo.InvariantCulture);
+            DateTime playTime = Convert.ToDateTime(playDate, System.Globalization.CultureInfo.InvariantCulture);
             DateTime currentTime = System.DateTime.Now;
             numReward = ES2.Load<int>("numReward");
             for(int i = 0; i < coverReward.Length; i++)
@@ -65,7 +65,7 @@ public class DailyRewardScript : MonoBehaviour
 
             // Days counts whole 24-hour periods, so 23 hours after the last claim gives 0 and no
             // reward.
-            TimeSpan timeDiff = currentTime.Subtract(playeTime);
+            TimeSpan timeDiff = currentTime.Subtract(playTime);
 
             // Exactly one day since the last claim continues the streak at the saved index.
             if(timeDiff.Days == 1)

@@ -16,7 +16,7 @@ public class ExplorationScript : MonoBehaviour {
 	public float timeShowupTemp;
 	public float timeShowup;
 	bool OnSetupUI;
-	TextMeshProUGUI[] activeTextExplocation;
+	TextMeshProUGUI[] activeTextExploration;
 
 	public bool OnCompleteExploration;
 
@@ -51,7 +51,7 @@ public class ExplorationScript : MonoBehaviour {
 		DayOfWeek dayWeek = DateTime.Now.DayOfWeek;
 		dayToday = dayWeek.ToString();
 
-		activeTextExplocation = new TextMeshProUGUI[explorationPanel.Length];
+		activeTextExploration = new TextMeshProUGUI[explorationPanel.Length];
 
 		OnSetupExploration (true);
 
@@ -252,7 +252,7 @@ public class ExplorationScript : MonoBehaviour {
 			explorationPanel[a].transform.GetChild(3).transform.Find("Body/Bottom/StartBtn").GetComponentInChildren<TextMeshProUGUI>().text = "Boost";
 
 			GameObject body = explorationPanel[a].transform.GetChild(3).transform.Find("Body").gameObject;
-			string[] timeString = {};
+			string[] rewardNames = {};
 			if (stringActiveExploration == "Common") {
 				
 				explorationPanel[a].transform.GetChild(3).transform.Find("Header").gameObject.GetComponent<Image>().color = 
@@ -261,7 +261,7 @@ public class ExplorationScript : MonoBehaviour {
 				explorationPanel[a].transform.GetChild(3).transform.Find("Header/Title").gameObject.GetComponent<TextMeshProUGUI>().text = 
 					explorationPanel[a].transform.GetChild(4).transform.Find("Expedition/Scroll/ItemContainer/CommonItem/Header/Title").gameObject.GetComponent<TextMeshProUGUI>().text;
 
-				timeString = CommonNameReward_Set1;
+				rewardNames = CommonNameReward_Set1;
 			} else if (stringActiveExploration == "Rare") {
 
 				explorationPanel[a].transform.GetChild(3).transform.Find("Header").gameObject.GetComponent<Image>().color =
@@ -270,12 +270,12 @@ public class ExplorationScript : MonoBehaviour {
 				explorationPanel[a].transform.GetChild(3).transform.Find("Header/Title").gameObject.GetComponent<TextMeshProUGUI>().text =
 					explorationPanel[a].transform.GetChild(4).transform.Find("Expedition/Scroll/ItemContainer/RareItem/Header/Title").gameObject.GetComponent<TextMeshProUGUI>().text;
 
-				timeString = RareNameReward_Set1;
+				rewardNames = RareNameReward_Set1;
 			}
 
 			for (int i = 1; i < body.transform.childCount; i++) {
 
-				body.transform.GetChild (i).Find ("AmountReward").GetComponent<TextMeshProUGUI> ().text = timeString[i-1];
+				body.transform.GetChild (i).Find ("AmountReward").GetComponent<TextMeshProUGUI> ().text = rewardNames[i-1];
 			}
 
 		}
@@ -360,7 +360,7 @@ public class ExplorationScript : MonoBehaviour {
 				OnEndExploration ();
 			}
 
-			for (int a = 0; a < activeTextExplocation.Length; a++) 
+			for (int a = 0; a < activeTextExploration.Length; a++) 
 			{
 				explorationPanel[a].transform.GetChild(3).transform.Find("Header/BgTime/Text01").GetComponent<TextMeshProUGUI>().text = ((int)t.TotalHours).ToString("d2")+":"+t.Minutes.ToString("d2")+":"+t.Seconds.ToString("d2");
 			}
@@ -489,7 +489,7 @@ public class ExplorationScript : MonoBehaviour {
 	void OnTimeWarp(int numDaysExploration)
 	{
 		//Hitung Earning Per Cycle/Tempo untuk jadi Per Jam
-		double earningPerHour = 0;
+		double earningTimeWarp = 0;
 		for(int i = 0; i < generatorsObj.Length; i++)
 		{
 			if(generatorsObj[i].hasManagerGen && generatorsObj[i].isActiveGen)
@@ -500,17 +500,17 @@ public class ExplorationScript : MonoBehaviour {
 				// For 2 days that is 7200 × 48 = 345600. A tempTime of 0 makes the result infinite
 				// or NaN.
 				double earningPerMinutes = (getEarningCycle / getEarningTemp) * 60;
-				double earningPerSecond = earningPerMinutes * 60;
+				double earningPerHour = earningPerMinutes * 60;
 
-				earningPerHour += earningPerSecond * (24*numDaysExploration);
+				earningTimeWarp += earningPerHour * (24*numDaysExploration);
 			}
 		}
 
-		MessageDispatcher.SendMessage (this, "OnIncrementMoney", earningPerHour, 0);
+		MessageDispatcher.SendMessage (this, "OnIncrementMoney", earningTimeWarp, 0);
 
 
 		MoneyManager moneyMgr = GameObject.Find("Managers/MoneyManager").GetComponent<MoneyManager>();
-		string earningText = "You Just got ("+moneyMgr.GEtNumberNoDecimal(earningPerHour)+") From "+numDaysExploration+" Days Time-Warp";
+		string earningText = "You Just got ("+moneyMgr.GetNumberNoDecimal(earningTimeWarp)+") From "+numDaysExploration+" Days Time-Warp";
 
 		for (int a = 0; a < explorationBoostWarning.Length; a++) 
 		{

@@ -17,7 +17,7 @@ public class ExplorationScriptNew : MonoBehaviour
     public float timeShowup;
     public float timeBoost= 3600;
     private bool OnSetupUI;
-    private TextMeshProUGUI[] activeTextExplocation;
+    private TextMeshProUGUI[] activeTextExploration;
     public bool OnCompleteExploration;
     public bool OnCanBoostExploration;
 
@@ -52,7 +52,7 @@ public class ExplorationScriptNew : MonoBehaviour
     private void OnEnable()
     {
         dayToday = System.DateTime.Now.DayOfWeek.ToString();
-        activeTextExplocation = new TextMeshProUGUI[explorationPanel.Length];
+        activeTextExploration = new TextMeshProUGUI[explorationPanel.Length];
         OnSetupExploration(true);
         OnActiveScreen = false;
         // An empty saved mission type means nothing is running; the restored type picks the card
@@ -116,7 +116,7 @@ public class ExplorationScriptNew : MonoBehaviour
         for (int x = 0; x < RewardPpopup.Length; x++)
         {
             RewardPpopup[x].transform.Find("bg").GetComponent<Button>().onClick.RemoveAllListeners();
-            RewardPpopup[x].transform.Find("bg").GetComponent<Button>().onClick.AddListener(delegate { OnStartCollecRewards(string.Empty); });
+            RewardPpopup[x].transform.Find("bg").GetComponent<Button>().onClick.AddListener(delegate { OnStartCollectRewards(string.Empty); });
             RewardPpopup[x].SetActive(false);
         }
 
@@ -137,8 +137,8 @@ public class ExplorationScriptNew : MonoBehaviour
                 {
                     // Child 0 is the rare mission card, and children from 1 on map to common
                     // indices 0, 1, 2; the copy keeps each listener bound to its own index.
-                    int nunCommon = y - 1;
-                    BoostModePanel.transform.GetChild(y).Find("Body/Bottom/StartBtn").GetComponent<Button>().onClick.AddListener(delegate { OnStartCommonExploration(nunCommon); });
+                    int numCommon = y - 1;
+                    BoostModePanel.transform.GetChild(y).Find("Body/Bottom/StartBtn").GetComponent<Button>().onClick.AddListener(delegate { OnStartCommonExploration(numCommon); });
                 }
             }
             explorationPanel[x].transform.GetChild(3).transform.Find("Body/Bottom/StartBtn").GetComponent<Button>().onClick.RemoveAllListeners();
@@ -502,9 +502,9 @@ public class ExplorationScriptNew : MonoBehaviour
                     OnCompleteExploration = true;
                     OnEndExploration();
                 }
-                // This loop uses the length of activeTextExplocation, which is sized from
+                // This loop uses the length of activeTextExploration, which is sized from
                 // explorationPanel in OnEnable, so it walks the same panels.
-                for (int x = 0; x < activeTextExplocation.Length; x++)
+                for (int x = 0; x < activeTextExploration.Length; x++)
                 {
                     explorationPanel[x].transform.GetChild(3).transform.Find("Header/BgTime/Text01").GetComponent<TextMeshProUGUI>().text = ((int)ts.TotalHours).ToString("d2") + ":" + ts.Minutes.ToString("d2") + ":" + ts.Seconds.ToString("d2");
                 }
@@ -594,7 +594,7 @@ public class ExplorationScriptNew : MonoBehaviour
             
             numReward = 0;
 
-            OnStartCollecRewards(stringActiveExploration);
+            OnStartCollectRewards(stringActiveExploration);
             // The mission type is kept in TempRewardMission before being cleared, because the
             // later popup taps need it to pick days or hours.
             TempRewardMission = stringActiveExploration;
@@ -626,7 +626,7 @@ public class ExplorationScriptNew : MonoBehaviour
 
 
     }
-    private void OnStartCollecRewards(string TypeMission)
+    private void OnStartCollectRewards(string TypeMission)
     {
         if(gameObject.GetComponent<AudioSource>().isPlaying)
         {
@@ -714,7 +714,7 @@ public class ExplorationScriptNew : MonoBehaviour
         double TimeTowarpReward = CalculateDaysRewardTime(numDaysExploration);
         MessageDispatcher.SendMessage(this, "OnIncrementMoney", TimeTowarpReward, 0);
         MoneyManager mMg = GameObject.Find("Managers/MoneyManager").GetComponent<MoneyManager>();
-        string messageString = "You Just got (" + mMg.GEtNumberNoDecimal(TimeTowarpReward) + ") From " + numDaysExploration + " Days Time-Warp";
+        string messageString = "You Just got (" + mMg.GetNumberNoDecimal(TimeTowarpReward) + ") From " + numDaysExploration + " Days Time-Warp";
         OnSetPopupTimeWarp(messageString);
     }
     private double CalculateDaysRewardTime(int numDaysExploration)
@@ -745,7 +745,7 @@ public class ExplorationScriptNew : MonoBehaviour
         double TimeTowarpReward = CalculateHoursRewardTime(numHoursExploration);
         MessageDispatcher.SendMessage(this, "OnIncrementMoney", TimeTowarpReward, 0);
         MoneyManager mMg = GameObject.Find("Managers/MoneyManager").GetComponent<MoneyManager>();
-        string messageString = "You Just got (" + mMg.GEtNumberNoDecimal(TimeTowarpReward) + ") From " + numHoursExploration + " Hours Time-Warp";
+        string messageString = "You Just got (" + mMg.GetNumberNoDecimal(TimeTowarpReward) + ") From " + numHoursExploration + " Hours Time-Warp";
         OnSetPopupTimeWarp(messageString);
     }
     private double CalculateHoursRewardTime(int numHoursExploration)
@@ -867,10 +867,10 @@ public class ExplorationScriptNew : MonoBehaviour
         }
         if (ES2.Exists("ExplorationTutorial"))
         {
-            List<bool> ExploretableTutorial = ES2.LoadList<bool>("ExplorationTutorial");
+            List<bool> explorationTutorial = ES2.LoadList<bool>("ExplorationTutorial");
             // Index 3 of the saved tutorial flags must exist; the list is read without a length
             // check.
-            if (ExploretableTutorial[3])
+            if (explorationTutorial[3])
             {
                 MessageDispatcher.SendMessage(this, "OnStartSpinBtn", 0, 0.5f);
             }

@@ -726,14 +726,14 @@ public class GameManager : MonoBehaviour
 		MessageDispatcher.SendMessage (this, "PopButton", 1, 0);
 
 
-		bool _statusU = ES2.Load<bool> ("btnName_" + nameString + "?tag=Status");
-		if (_statusU) {
+		bool _canBuy = ES2.Load<bool> ("btnName_" + nameString + "?tag=Status");
+		if (_canBuy) {
 
-			double _NumC = ES2.Load<double> ("btnName_" + nameString + "?tag=profit_x3");
-			if (MoneyManagerObj.totalMoney >= _NumC) {
+			double _price = ES2.Load<double> ("btnName_" + nameString + "?tag=profit_x3");
+			if (MoneyManagerObj.totalMoney >= _price) {
 				// Both the money change and the purchase go out as messages. The balance is
 				// checked here, not by the receiver.
-				MessageDispatcher.SendMessage (this, "OnDicrementMoney", _NumC, 0);
+				MessageDispatcher.SendMessage (this, "OnDicrementMoney", _price, 0);
 				MessageDispatcher.SendMessage (this, "On" + nameString, "OnBuy", 0);
 
 			}
@@ -755,12 +755,12 @@ public class GameManager : MonoBehaviour
 	{
 		MessageDispatcher.SendMessage (this, "PopButton", 1, 0);
 
-		bool _statusU = ES2.Load<bool> ("btnName_" + nameString + "?tag=Status");
+		bool _canBuy = ES2.Load<bool> ("btnName_" + nameString + "?tag=Status");
 
-		bool _statusHM = ES2.Load<bool> ("btnName_" + nameString + "?tag=HasManager");
+		bool _hasManager = ES2.Load<bool> ("btnName_" + nameString + "?tag=HasManager");
 
 
-		if (_statusU && !_statusHM) {
+		if (_canBuy && !_hasManager) {
 
 			MessageDispatcher.SendMessage (this, "On" + nameString, "HireManager", 0);
 

@@ -160,10 +160,10 @@ public class InvestorManager : MonoBehaviour
 	public void OnOpenClaimPopup ()
 	{
 		MessageDispatcher.SendMessage (this, "PopButton", 1, 0);
-		String tempName = "You have " + MoneyManagerObj.GetStringForValueTemp (numAngelInvestor) + " Programmers waiting to join and boost your profits!To hire them you will need to reset your progress or use your chips. Choose wisely!";
+		String message = "You have " + MoneyManagerObj.GetStringForValueTemp (numAngelInvestor) + " Programmers waiting to join and boost your profits!To hire them you will need to reset your progress or use your chips. Choose wisely!";
 		for (int i = 0; i < ClaimChipsPopup.Length; i++) {		
 			ClaimChipsPopup [i].SetActive (true);
-			ClaimChipsPopup [i].transform.Find ("Info/InfoWhite/Gray/EnjoyText").GetComponent<TextMeshProUGUI> ().text = tempName;		
+			ClaimChipsPopup [i].transform.Find ("Info/InfoWhite/Gray/EnjoyText").GetComponent<TextMeshProUGUI> ().text = message;		
 		}
 	}
 
@@ -288,8 +288,8 @@ public class InvestorManager : MonoBehaviour
 			// The bonus base is pending plus owned staff minus sacrificed staff, computed before
 			// the pending count is zeroed below. Example: 50 pending, 200 owned, 10 sacrificed at
 			// 2% gives 240 * 0.02 = 4.8.
-			double TotalInves = numAngelInvestor + TotalAngel - TotalAngelSacrifice;
-			double GoldAmoutTemp = System.Math.Floor (TotalInves) * (numAngelInvestorEffectiveness / 100);
+			double totalInvestors = numAngelInvestor + TotalAngel - TotalAngelSacrifice;
+			double bonusAmount = System.Math.Floor (totalInvestors) * (numAngelInvestorEffectiveness / 100);
 			ES2.Save<int> (0, "TotalUpgrades" + nameWorld);
 			ES2.Save<int> (0, "TotalAngelUnlock" + nameWorld);
 			// The increment message carries the pending count before it is cleared on the next
@@ -301,7 +301,7 @@ public class InvestorManager : MonoBehaviour
 			TotalAngelToClaimText.text = MoneyManagerObj.GetStringForValueTemp (numAngelInvestor);
 			TotalAngelToClaimTextPort.text = MoneyManagerObj.GetStringForValueTemp (numAngelInvestor);
 			if (!claimWithChips) {
-				MessageDispatcher.SendMessage (this, "OnResetAllGenerator", GoldAmoutTemp, 0);
+				MessageDispatcher.SendMessage (this, "OnResetAllGenerator", bonusAmount, 0);
 				MessageDispatcher.SendMessage (this, "OnResetAllDataAngle", 0, 0);
 				MessageDispatcher.SendMessage (this, "OnResetAllData", 0, 0);
 				MessageDispatcher.SendMessage (this, "OnRestMenuTriggers", 0, 0);

@@ -14,12 +14,12 @@ public class LaunchTimeManager : MonoBehaviour
 
 
 	private float timeToReduce=10800f;
-	private int numLunchAds = 5;
+	private int numLaunchAds = 5;
 
 	void OnEnable ()
 	{
 		if (ES2.Exists ("LaunchTimeAds")) {	
-			numLunchAds = ES2.Load<int> ("LaunchTimeAds");
+			numLaunchAds = ES2.Load<int> ("LaunchTimeAds");
 		}
 		MessageDispatcher.AddListener ("OnLaunchAds", OnLaunchAds);
 		MessageDispatcher.AddListener ("OnShowWatchLauch", OnShowWatchLauch);
@@ -43,8 +43,8 @@ public class LaunchTimeManager : MonoBehaviour
 	private void OnCheckCount (IMessage rMessage)
 	{
 		// Restores the full daily allowance on request and saves it.
-		numLunchAds = 5;
-		ES2.Save<int> (numLunchAds, "LaunchTimeAds");
+		numLaunchAds = 5;
+		ES2.Save<int> (numLaunchAds, "LaunchTimeAds");
 		OnCheckingButton ();
 	}
 
@@ -55,12 +55,12 @@ public class LaunchTimeManager : MonoBehaviour
 
 	void OnLaunchAds (IMessage rMessage)
 	{
-		numLunchAds = numLunchAds - 1;
+		numLaunchAds = numLaunchAds - 1;
 		// Clamped at zero so extra ad messages cannot push the count negative.
-		if (numLunchAds <= 0) {
-			numLunchAds = 0;
+		if (numLaunchAds <= 0) {
+			numLaunchAds = 0;
 		}
-		ES2.Save<int> (numLunchAds, "LaunchTimeAds");
+		ES2.Save<int> (numLaunchAds, "LaunchTimeAds");
 
 		// Each ad cuts a fixed timeToReduce seconds.
 		MessageDispatcher.SendMessage (this, "OnReduceTimeLaunch", timeToReduce, 0);
@@ -74,7 +74,7 @@ public class LaunchTimeManager : MonoBehaviour
 	/// </summary>
 	private void OnCheckingButton ()
 	{
-		if (numLunchAds <= 0) {
+		if (numLaunchAds <= 0) {
 			LaunchBtn (0);
 
 		} else if (ES2.Exists ("OpenResort")) {
@@ -155,8 +155,8 @@ public class LaunchTimeManager : MonoBehaviour
 			string currentDate = System.Convert.ToString (newDate, System.Globalization.CultureInfo.InvariantCulture);
 			ES2.Save<string> (currentDate, "Launchbutton");
 			// The restored count is saved with the new day, so a relaunch the same day keeps it.
-			numLunchAds = 5;
-			ES2.Save<int> (numLunchAds, "LaunchTimeAds");
+			numLaunchAds = 5;
+			ES2.Save<int> (numLaunchAds, "LaunchTimeAds");
 			OnCheckingButton ();
 			}
 		} else {
@@ -168,10 +168,10 @@ public class LaunchTimeManager : MonoBehaviour
 	void OnShowPopUp ()
 	{
 		
-		String tempName = "You have " + numLunchAds.ToString () + " more ads you can watch today!";
+		String message = "You have " + numLaunchAds.ToString () + " more ads you can watch today!";
 		for (int i = 0; i < launchPopup.Length; i++) {		
 			launchPopup [i].SetActive (true);
-			launchPopup [i].transform.Find ("LookingToLunch/MessageText").GetComponent<TextMeshProUGUI> ().text = tempName;
+			launchPopup [i].transform.Find ("LookingToLunch/MessageText").GetComponent<TextMeshProUGUI> ().text = message;
 		}
 	}
 

@@ -117,7 +117,7 @@ public class MoneyManager : MoneyUnitHandler
 		return GetStringForValue(value, "N0");
 	}
 
-	public string GEtNumberNoDecimal(double value)
+	public string GetNumberNoDecimal(double value)
 	{
 		return GetStringForValueTemp(value);
 	}

@@ -12,9 +12,9 @@ public class RecycleGameObject : MonoBehaviour
 	void Awake()
 	{
 		// Gathered once in Awake, so components added later do not get Restart or Shutdown calls.
-		MonoBehaviour[] methods = GetComponents<MonoBehaviour>();
+		MonoBehaviour[] components = GetComponents<MonoBehaviour>();
 		recycleComponents = new List<IRecyle>();
-		foreach (MonoBehaviour m in methods) {
+		foreach (MonoBehaviour m in components) {
 		    if (m is IRecyle) 
 				{
 					recycleComponents.Add(m as IRecyle);

@@ -76,9 +76,9 @@ public class ShopManager : MonoBehaviour
     /// </summary>
     IEnumerator OnCheckCurrencyShop()
     {
-        bool OnCheckCurreny = true;
+        bool OnCheckCurrency = true;
         int numIapCurrency = GameObject.Find("GameTimer").GetComponent<IAP_Script>().StringtempCurrency.Length;
-        while(OnCheckCurreny)
+        while(OnCheckCurrency)
         {
             // The count is read before the wait, so the labels are filled one cycle after the
             // prices arrive.
@@ -87,13 +87,13 @@ public class ShopManager : MonoBehaviour
 
             if(numIapCurrency == 8)
             {
-                OnCheckCurreny = false;
-                OnUpdateCurreny();
+                OnCheckCurrency = false;
+                OnUpdateCurrency();
             }
         }
     }
 
-    void OnUpdateCurreny()
+    void OnUpdateCurrency()
     {
         // iapBtnsPort must be at least as long as iapBtns, and the price list must cover every
         // index used.
@@ -156,8 +156,8 @@ public class ShopManager : MonoBehaviour
                     // gives per minute and 60 again per hour. Example: 50 every 5 seconds gives
                     // 600 per minute and 36000 per hour, so one day gives 864000.
                     double tPerMin = tMoney / tTime * 60;
-                    double tPerSec = tPerMin * 60;
-                    timewarpEarned += tPerSec * (24 * timeWarpNumDays[numGold]);
+                    double tPerHour = tPerMin * 60;
+                    timewarpEarned += tPerHour * (24 * timeWarpNumDays[numGold]);
                 }
             }
             numberEarnText.text = "Are you ready to spend " + goldtoSpent.ToString() + " Chips and gain $" + MoneyManagerObj.GetStringForValue(timewarpEarned) + "?";
@@ -314,8 +314,8 @@ public class ShopManager : MonoBehaviour
                 double tMoney = generatorsObj[i].earningsPerCycle;
                 float tTime = generatorsObj[i].tempTime;
                 double tPerMin = tMoney / tTime * 60;
-                double tPerSec = tPerMin * 60;
-                timewarpEarned += tPerSec * numOffers;
+                double tPerHour = tPerMin * 60;
+                timewarpEarned += tPerHour * numOffers;
             }
         }
 

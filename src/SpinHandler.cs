@@ -227,18 +227,18 @@ public class SpinHandler : MonoBehaviour
 	/// </summary>
 	void CalculateTime()
 	{
-		string getScenke = GameObject.Find("GameTimer").GetComponent<TimerSingleton>().ActiveScene;
+		string activeScene = GameObject.Find("GameTimer").GetComponent<TimerSingleton>().ActiveScene;
 
-		if(ES2.Exists("SpinMultiplierTime" + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name) && ES2.Exists("sysString_" + getScenke))
+		if(ES2.Exists("SpinMultiplierTime" + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name) && ES2.Exists("sysString_" + activeScene))
 		{
 			currentDate = System.DateTime.Now;
 			long temp = 0;
 			
-			if (ES2.Exists("sysString_" + getScenke))
+			if (ES2.Exists("sysString_" + activeScene))
 			{
 				// The timestamp is stored as the string form of DateTime.ToBinary, so it must be
 				// parsed back to a long before FromBinary.
-				temp = System.Convert.ToInt64(ES2.Load<string>("sysString_" + getScenke));
+				temp = System.Convert.ToInt64(ES2.Load<string>("sysString_" + activeScene));
 			}
 			
 			System.DateTime oldDate = System.DateTime.FromBinary(temp);

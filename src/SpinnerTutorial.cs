@@ -57,39 +57,39 @@ public class SpinnerTutorial : MonoBehaviour
 
 	void OnShowTutorial(IMessage rMessage)
 	{
-		int NumTutorail = (int) rMessage.Data;
+		int numTutorial = (int) rMessage.Data;
 		// A step is shown only until it is closed once; the close handler sets and saves its flag.
-		if(tutorialActive[NumTutorail] == false)
+		if(tutorialActive[numTutorial] == false)
 		{
 			OnCloseTutorials();
 			OnShowTutorialsPanel();
-			TutorialObj[NumTutorail].SetActive(true);
-			TutorialObj[NumTutorail].transform.GetChild(2).GetComponentInChildren<TextMeshProUGUI>().text =  tutorialMessage[NumTutorail];
-			TutorialObjPort[NumTutorail].SetActive(true);
-			TutorialObjPort[NumTutorail].transform.GetChild(2).GetComponentInChildren<TextMeshProUGUI>().text =  tutorialMessage[NumTutorail];
-			if(NumTutorail == 0 || NumTutorail == 1)
+			TutorialObj[numTutorial].SetActive(true);
+			TutorialObj[numTutorial].transform.GetChild(2).GetComponentInChildren<TextMeshProUGUI>().text =  tutorialMessage[numTutorial];
+			TutorialObjPort[numTutorial].SetActive(true);
+			TutorialObjPort[numTutorial].transform.GetChild(2).GetComponentInChildren<TextMeshProUGUI>().text =  tutorialMessage[numTutorial];
+			if(numTutorial == 0 || numTutorial == 1)
 			{
-				TutorialObj[NumTutorail].transform.GetChild(1).gameObject.SetActive(true);
-				TutorialObjPort[NumTutorail].transform.GetChild(1).gameObject.SetActive(true);
+				TutorialObj[numTutorial].transform.GetChild(1).gameObject.SetActive(true);
+				TutorialObjPort[numTutorial].transform.GetChild(1).gameObject.SetActive(true);
 			}
-			else if(NumTutorail == 3)
+			else if(numTutorial == 3)
 			{
 				// Step 3 closes itself after a 5 second delay.
 				MessageDispatcher.SendMessage(this,"SpinnerTutorialClose",3,5);
 			}
 			
 
-			if(NumTutorail == 0)
+			if(numTutorial == 0)
 			{
 				MessageDispatcher.SendMessage(this,"OnGA_Report","SpinnerTutorial:ShowSpinner",0);
 			}
-			else if(NumTutorail == 1)
+			else if(numTutorial == 1)
 			{
 				MessageDispatcher.SendMessage(this,"OnGA_Report","SpinnerTutorial:ShowSpinnerPopup",0);
 			}
-			else if(NumTutorail == 2)
+			else if(numTutorial == 2)
 			{
-				TutorialObj[NumTutorail].transform.Find("skipbtn").gameObject.SetActive(false);
+				TutorialObj[numTutorial].transform.Find("skipbtn").gameObject.SetActive(false);
 				MessageDispatcher.SendMessage(this,"OnGA_Report","SpinnerTutorial:FinishTutorial",0);
 				
 			}
@@ -109,12 +109,12 @@ public class SpinnerTutorial : MonoBehaviour
 
 	void OnTutorialClose(IMessage rMessage)
 	{
-		int NumTutorail = (int) rMessage.Data;
-		if(tutorialActive[NumTutorail] == false)
+		int numTutorial = (int) rMessage.Data;
+		if(tutorialActive[numTutorial] == false)
 		{
 			OnCloseTutorialsPanel();
 			OnCloseTutorials();
-			tutorialActive[NumTutorail] = true;
+			tutorialActive[numTutorial] = true;
 			ES2.Save(tutorialActive,"SpinnerTutorial");
 		}
 	}

@@ -141,9 +141,9 @@ public class StartPackScript : MonoBehaviour
 	/// </summary>
 	IEnumerator OnCheckCurrencyShop()
 	{
-		bool OnCheckCurreny = true;
+		bool OnCheckCurrency = true;
 		bool loadcurrency = GameObject.Find("GameTimer").GetComponent<IAP_Script>().LoadMoneyCurrency;
-		while(OnCheckCurreny)
+		while(OnCheckCurrency)
 		{
 			loadcurrency = GameObject.Find("GameTimer").GetComponent<IAP_Script>().LoadMoneyCurrency;
 			// The flag read before this wait is the one tested after it, so there is up to 2
@@ -151,12 +151,12 @@ public class StartPackScript : MonoBehaviour
 			yield return new WaitForSeconds(2);
 			if(loadcurrency == true)
 			{
-				OnCheckCurreny = false;
-				OnUpdateCurreny();
+				OnCheckCurrency = false;
+				OnUpdateCurrency();
 			}
 		}
 	}
-	void OnUpdateCurreny()
+	void OnUpdateCurrency()
 	{
 		for(int i = 0; i < MoneyStrings.Length; i++)
 		{
@@ -200,34 +200,34 @@ public class StartPackScript : MonoBehaviour
 
 	void CalculateTime()
 	{
-		string getScenke = GameObject.Find("GameTimer").GetComponent<TimerSingleton>().ActiveScene;
+		string activeScene = GameObject.Find("GameTimer").GetComponent<TimerSingleton>().ActiveScene;
 
-		if(ES2.Exists("DoneStarterPackTime_1" + mainMoney.worldName) && ES2.Exists("sysString_" + getScenke))
+		if(ES2.Exists("DoneStarterPackTime_1" + mainMoney.worldName) && ES2.Exists("sysString_" + activeScene))
 		{
 			currentDate = System.DateTime.Now;
 			long temp = 0;
 			
-			if (ES2.Exists("sysString_" + getScenke))
+			if (ES2.Exists("sysString_" + activeScene))
 			{
-				temp = System.Convert.ToInt64(ES2.Load<string>("sysString_" + getScenke));
+				temp = System.Convert.ToInt64(ES2.Load<string>("sysString_" + activeScene));
 			}
 			
 			System.DateTime oldDate = System.DateTime.FromBinary(temp);
 			System.TimeSpan difference = currentDate.Subtract(oldDate);
 			
 			float TempTime = ES2.Load<float>("DoneStarterPackTime_1" + mainMoney.worldName);
-			float resultTIme = 0;
+			float resultTime = 0;
 			// Example: 600 s saved with 900 s elapsed sets 0, and the next Update then expires the
 			// offer.
 			if(TempTime < difference.TotalSeconds)
 			{
-				resultTIme = 0;
+				resultTime = 0;
 			}
 			else
 			{
-				resultTIme = TempTime - (float)difference.TotalSeconds;
+				resultTime = TempTime - (float)difference.TotalSeconds;
 			}
-			timeEventHolder = resultTIme;
+			timeEventHolder = resultTime;
 		}
 		
 	}

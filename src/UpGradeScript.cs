@@ -23,10 +23,10 @@ public class UpGradeScript : MonoBehaviour
     public double[] upgradeCost;
     public float[] numProfit_1;
     /// <summary>
-    /// numLastCout caps how many unbought upgrades are shown and checked at once. Only numLastCout
-    /// is set to 10 here; the other two start at 0.
+    /// numLastCount caps how many unbought upgrades are shown and checked at once. Only
+    /// numLastCount is set to 10 here; the other two start at 0.
     /// </summary>
-    private int numStartCount, numUpgrade, numLastCout = 10;
+    private int numStartCount, numUpgrade, numLastCount = 10;
     public Sprite[] btnIcon;
 
     public GameObject[] CashUpgradeObject; // panel object
@@ -36,7 +36,7 @@ public class UpGradeScript : MonoBehaviour
     public Color notAvailToBuy;
     public Color notAvailToBuyBoarder;
 
-    private bool OnStarChecking;
+    private bool OnStartChecking;
     private bool OnQuickUpgrade;
     private bool OnEzUpgradeTool;
     private int[] ArrayTocheck;
@@ -65,7 +65,7 @@ public class UpGradeScript : MonoBehaviour
 
     void OnDisable()
     {
-        OnStarChecking = false;
+        OnStartChecking = false;
         MessageDispatcher.RemoveListener("OnRestUpgradesCash", OnRestUpgrades, true);
         MessageDispatcher.RemoveListener("OnResetAllData", OnResetAllData, true);
 
@@ -76,7 +76,7 @@ public class UpGradeScript : MonoBehaviour
     {
         numUpgrade = 0;
 
-        OnStarChecking = false;
+        OnStartChecking = false;
 
         // Zeroes the counter only if the key exists. If it does not exist, OnStartSetup creates it
         // with 0.
@@ -232,7 +232,7 @@ public class UpGradeScript : MonoBehaviour
 
 
     /// <summary>
-    /// Shows, in array order, at most numLastCout upgrades that are not yet bought, and hides all
+    /// Shows, in array order, at most numLastCount upgrades that are not yet bought, and hides all
     /// others. ArrayTocheck records the shown indices for OnCheckBuy and the quick-buy paths.
     /// </summary>
     void OnRestUpgrades(IMessage rMessage)
@@ -241,7 +241,7 @@ public class UpGradeScript : MonoBehaviour
 
         int count = 0;
 
-        ArrayTocheck = new int[numLastCout];
+        ArrayTocheck = new int[numLastCount];
 
 
         for (int i = 0; i < CashUpgradeObject.Length; i++)
@@ -253,7 +253,7 @@ public class UpGradeScript : MonoBehaviour
             }
             else
             {
-                if (count < numLastCout)
+                if (count < numLastCount)
                 {
                     ArrayTocheck[count] = i;
                     count++;
@@ -270,7 +270,7 @@ public class UpGradeScript : MonoBehaviour
         }
         System.Array.Resize(ref ArrayTocheck, count);
 
-        OnStarChecking = true; //start checking
+        OnStartChecking = true; //start checking
         // The check of an earlier refresh is stopped, so one check runs at a time.
         StopAllCoroutines();
         StartCoroutine(OnCheckBuy());
@@ -280,12 +280,12 @@ public class UpGradeScript : MonoBehaviour
 
 
     /// <summary>
-    /// Runs every 0.8 s until OnStarChecking is cleared. Each pass recolours the shown buttons,
+    /// Runs every 0.8 s until OnStartChecking is cleared. Each pass recolours the shown buttons,
     /// picks the one-tap target, totals the affordable costs and reports them.
     /// </summary>
     IEnumerator OnCheckBuy()  //coroutine to check for buy and change the UI
     {
-        while (OnStarChecking)
+        while (OnStartChecking)
         {
             yield return new WaitForSeconds(.8f);
 
@@ -370,22 +370,22 @@ public class UpGradeScript : MonoBehaviour
             {
                 // Element [0] is 1 when the target is affordable, else 0. Element [1] is the
                 // target's profit value.
-                double[] tempArrayEzImprovments = new double[]{
+                double[] tempArrayEzImprovements = new double[]{
                     1,
                     numProfit_1[EzNumGetNumber]
                 };
 
                 if (OnEzUpgradeTool)
                 {
-                    tempArrayEzImprovments[0] = 1;
+                    tempArrayEzImprovements[0] = 1;
                 }
                 else
                 {
-                    tempArrayEzImprovments[0] = 0;
+                    tempArrayEzImprovements[0] = 0;
                 }
 
                 MessageDispatcher.SendMessage(this, "OnChangeIconEzBuy", EzSpriteGet, 0);
-                MessageDispatcher.SendMessage(this, "OnChangeStatusEzBuy", tempArrayEzImprovments, 0);
+                MessageDispatcher.SendMessage(this, "OnChangeStatusEzBuy", tempArrayEzImprovements, 0);
             }
 
             if (ES2.Exists("OnShowQuickBuyUpgrades_" + MoneyManagerObj.worldName))
@@ -394,20 +394,20 @@ public class UpGradeScript : MonoBehaviour
                 {
                     // Element [0] flags whether anything is affordable. Element [1] is the summed
                     // cost.
-                    double[] tempArrayImprovments = new double[]{
+                    double[] tempArrayImprovements = new double[]{
                         1,
                         numCounterAvailBuy
                     };
-                    MessageDispatcher.SendMessage(this, "OnChangeStatusBuy", tempArrayImprovments, 0);
+                    MessageDispatcher.SendMessage(this, "OnChangeStatusBuy", tempArrayImprovements, 0);
                 }
                 else
                 {
-                    double[] tempArrayImprovments = new double[]{
+                    double[] tempArrayImprovements = new double[]{
                         0,
                         numCounterAvailBuy
                     };
 
-                    MessageDispatcher.SendMessage(this, "OnChangeStatusBuy", tempArrayImprovments, 0);
+                    MessageDispatcher.SendMessage(this, "OnChangeStatusBuy", tempArrayImprovements, 0);
                 }
             }
 
@@ -418,7 +418,7 @@ public class UpGradeScript : MonoBehaviour
 
             // Yielding a bool waits one frame. The next pass then waits 0.8 s before it checks
             // again.
-            yield return OnStarChecking;
+            yield return OnStartChecking;
         }
 
 

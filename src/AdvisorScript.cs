@@ -840,26 +840,26 @@ public class AdvisorScript : MonoBehaviour
     #endregion
     #region functions for costs
     /// <summary>
-    /// Returns principle * (1 + rate)^level. For example, 100 at 0.07 for level 3 gives about
+    /// Returns principal * (1 + rate)^level. For example, 100 at 0.07 for level 3 gives about
     /// 122.5. Mathf.Pow works in float, so large levels or amounts lose precision before the result
     /// is widened back to double.
     /// </summary>
-    private double compound_amount(double principle, double rate_percent, int level_)
+    private double compound_amount(double principal, double rate_percent, int level_)
     {
-        return principle * Mathf.Pow((1 + (float)rate_percent), level_);
+        return principal * Mathf.Pow((1 + (float)rate_percent), level_);
     }
     /// <summary>
-    /// Sums the cost of every single level from currenLevel up to level_togo - 1. For example,
+    /// Sums the cost of every single level from current_level up to level_togo - 1. For example,
     /// going from 2 to 4 with 100 at 0.1 costs 100*1.1^2 + 100*1.1^3 = 121 + 133.1 = 254.1. It
-    /// returns 0 when level_togo &lt;= currenLevel.
+    /// returns 0 when level_togo &lt;= current_level.
     /// </summary>
-    private double cost_total(int currenLevel, double principle, double rate_percent, int level_togo)
+    private double cost_total(int current_level, double principal, double rate_percent, int level_togo)
     {
         double total_cost = 0;
-        int small_level = currenLevel;
-        for (int i = 0; i < (level_togo - currenLevel); i++)
+        int small_level = current_level;
+        for (int i = 0; i < (level_togo - current_level); i++)
         {
-            total_cost += compound_amount(principle, rate_percent, small_level);
+            total_cost += compound_amount(principal, rate_percent, small_level);
             small_level++;
         }
         return total_cost;
@@ -869,14 +869,14 @@ public class AdvisorScript : MonoBehaviour
     /// the first step that reaches or passes the cash, and the final -1 drops that step. With 100,
     /// rate 0 and cash 250, three steps run and the result is 2.
     /// </summary>
-    private int highest_level(int current_level, double principle, double rate_percent, double current_cash)
+    private int highest_level(int current_level, double principal, double rate_percent, double current_cash)
     {
         double cost_ = 0;
         int level_ = current_level;
         // If cash is 0 or less, the loop never runs and the result is -1.
         while (cost_ < current_cash)
         {
-            cost_ += compound_amount(principle, rate_percent, level_);
+            cost_ += compound_amount(principal, rate_percent, level_);
             level_++;
         }
         return (level_ - current_level - 1);

@@ -128,14 +128,14 @@ public class ShopManager : MonoBehaviour
     }
 
     /// <summary>
-    /// numGold is an index into timeWarpGold and timeWarpNumDays, not a chip amount, so it must be
-    /// 0 to 2.
+    /// warpIndex is an index into timeWarpGold and timeWarpNumDays, not a chip amount, so it must
+    /// be 0 to 2.
     /// </summary>
-    public void buytimeWarp(int numGold)
+    public void buytimeWarp(int warpIndex)
     {
         MessageDispatcher.SendMessage(this, "PopButton", 1, 0);
         timewarpEarned = 0;
-        numWarp = numGold;
+        numWarp = warpIndex;
         print(numWarp);
         goldtoSpent = timeWarpGold[numWarp];
         buyname = string.Empty;
@@ -157,7 +157,7 @@ public class ShopManager : MonoBehaviour
                     // 600 per minute and 36000 per hour, so one day gives 864000.
                     double tPerMin = tMoney / tTime * 60;
                     double tPerHour = tPerMin * 60;
-                    timewarpEarned += tPerHour * (24 * timeWarpNumDays[numGold]);
+                    timewarpEarned += tPerHour * (24 * timeWarpNumDays[warpIndex]);
                 }
             }
             numberEarnText.text = "Are you ready to spend " + goldtoSpent.ToString() + " Chips and gain $" + MoneyManagerObj.GetStringForValue(timewarpEarned) + "?";
@@ -194,9 +194,9 @@ public class ShopManager : MonoBehaviour
     /// Passes the pack index on; the chip purchase itself is handled by whoever listens for
     /// "OnBuyChips".
     /// </summary>
-    public void OnBuyGold(int numGold)
+    public void OnBuyGold(int numPack)
     {
-        MessageDispatcher.SendMessage(this, "OnBuyChips", numGold , 0);
+        MessageDispatcher.SendMessage(this, "OnBuyChips", numPack , 0);
     }
 
     public void OnBuyAdd_AdMultiplier(int numberGold)

@@ -157,8 +157,8 @@ public class TimerSingleton : MonoBehaviour
 			// When the absence outlasts the remaining time, what is left of the cycle running now is
 			// returned; otherwise the elapsed time is subtracted from it.
 			if(timeLeft< ts.TotalSeconds){
-				float residuo1=(float)ts.TotalSeconds/total;
-				float residuo2= (float)ts.TotalSeconds % total;
+				float cycles=(float)ts.TotalSeconds/total;
+				float residuo= (float)ts.TotalSeconds % total;
 				double amount = ES2.Load<double>("btnName_"+genName+"?tag=Amount");
 				double profitU = ES2.Load<double>("btnName_"+genName+"?tag=UnlockedprofitMultiplier");
 				double profitUp = ES2.Load<double>("btnName_"+genName+"?tag=UpgradeprofitMultiplier");
@@ -181,8 +181,8 @@ public class TimerSingleton : MonoBehaviour
 				}
 				
 				double  ganancia = amount * level * totProfit * angelProfit;
-				numOfflineErn += ganancia * residuo1;
-				tempTiempo = total - residuo2;
+				numOfflineErn += ganancia * cycles;
+				tempTiempo = total - residuo;
 			}else {
 				tempTiempo=timeLeft-(float)ts.TotalSeconds;
 			}

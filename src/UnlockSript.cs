@@ -163,12 +163,12 @@ public class UnlockSript : MonoBehaviour
                     // own speed or multiplier message and its own popup.
                     for (int j = original; j < tempUnlocked; j++)
                     {
-                        OnCheckLevelDoubleSpeed(j);
+                        OnGrantMilestone(j);
                     }
                 }  
                 else if(tempLevel== tempNumLevel)
                 {
-                    OnCheckLevelDoubleSpeed(tempUnlocked);    
+                    OnGrantMilestone(tempUnlocked);    
                     tempUnlocked++;
                     if (tempUnlocked >= numLevels.Length)
                         OnDoneUnlock = true;
@@ -197,7 +197,7 @@ public class UnlockSript : MonoBehaviour
             }
         }
     }
-    void OnCheckLevelDoubleSpeed(int numLevelGen)
+    void OnGrantMilestone(int numLevelGen)
     {
         // A milestone level may appear in both numLevelDoubleSpeed and LevelProfitMultiplier.
         // Within each table only the first match is sent.

@@ -22,7 +22,6 @@ public class BonusController : MonoBehaviour
     public float usedTime;
     Vector3[] posCoin;
     int tapCount;
-    private int activeGen;
     private double numCoinGive;
     GameObject btnObj;
     // Start is called before the first frame update
@@ -139,18 +138,11 @@ public class BonusController : MonoBehaviour
             Debug.Log("Total Gen " + GameObject.Find("Generators/LandScape").transform.childCount);
             for (int a = 0; a < GameObject.Find("Generators/LandScape").transform.childCount; a++)
             {
-                // Tracks the child before the current one; with the current child active its own
-                // cost is taken, so the amount ends as the upgrade cost of the last active generator
-                // in the leading active run.
-                activeGen = a - 1;
-
+                // Each active child's cost replaces the one before and the first inactive child ends
+                // the scan, so the amount ends as the upgrade cost of the last active generator in
+                // the leading active run, or 0 when the first child is inactive.
                 if (!GameObject.Find("Generators/LandScape").transform.GetChild(a).transform.GetComponent<GeneratorScript>().isActiveGen)
                 {
-                    if (activeGen >= 0)
-                    {
-                        cashAmount = GameObject.Find("Generators/LandScape").transform.GetChild(activeGen).transform.GetComponent<GeneratorScript>().upgradeAmount;
-                    }
-                    // With the first child inactive, activeGen is -1 and the amount stays 0.
                     break;
                 }
                 else {

@@ -77,12 +77,11 @@ public class ShopManager : MonoBehaviour
     IEnumerator OnCheckCurrencyShop()
     {
         bool OnCheckCurrency = true;
-        int numIapCurrency = GameObject.Find("GameTimer").GetComponent<IAP_Script>().StringtempCurrency.Length;
         while(OnCheckCurrency)
         {
             // The count is read before the wait, so the labels are filled one cycle after the
             // prices arrive.
-            numIapCurrency = GameObject.Find("GameTimer").GetComponent<IAP_Script>().StringtempCurrency.Length;
+            int numIapCurrency = GameObject.Find("GameTimer").GetComponent<IAP_Script>().StringtempCurrency.Length;
             yield return new WaitForSeconds(2);
 
             if(numIapCurrency == 8)

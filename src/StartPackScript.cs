@@ -142,10 +142,9 @@ public class StartPackScript : MonoBehaviour
 	IEnumerator OnCheckCurrencyShop()
 	{
 		bool OnCheckCurrency = true;
-		bool loadcurrency = GameObject.Find("GameTimer").GetComponent<IAP_Script>().LoadMoneyCurrency;
 		while(OnCheckCurrency)
 		{
-			loadcurrency = GameObject.Find("GameTimer").GetComponent<IAP_Script>().LoadMoneyCurrency;
+			bool loadcurrency = GameObject.Find("GameTimer").GetComponent<IAP_Script>().LoadMoneyCurrency;
 			// The flag read before this wait is the one tested after it, so there is up to 2
 			// seconds of extra lag.
 			yield return new WaitForSeconds(2);
